@@ -1,0 +1,228 @@
+using LitJson;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityGeometryHelper;
+using WiringAlgo_2_0.Constant;
+using WiringAlgo_2_0.Utility;
+using WiringAlgo_2_0.Utility.Extension;
+
+namespace WiringAlgo_2_0.Entity
+{
+    /// <summary>
+    /// A window is an obstacle on one wall: a box centred on Center, Width wide, Height tall and as
+    /// deep as the wall is thick.
+    /// </summary>
+    public class Window : PlacedStructureEntity, IBlocker, IJsonAble
+    {
+        internal static readonly string centerKey = "Center";
+        internal static readonly string widthKey = "Width";
+        internal static readonly string heightKey = "Height";
+
+        public Vector3 Center;
+        public float Width;
+        public float Height;
+
+        public Dictionary<Vector3, float> BlockCountOnSide { get; set; }
+        public Dictionary<Vector3, float> BlockDistanceOnSide { get; set; }
+
+        /// <summary>
+        /// generate window object in json
+        /// </summary>
+        /// <returns></returns>
+        public JsonData ToJsonData()
+        {
+            JsonData jd = base.ToJsonData();
+
+            // Center is stored as text through the Vector3ToString extension, and FromJsonData
+            // reads it back with StringToVector3.
+            jd[centerKey] = Center.Vector3ToString();
+            jd[widthKey] = Width;
+            jd[heightKey] = Height;
+
+            return jd;
+        }
+
+        public void FromJson(string json) => FromJsonData(JsonMapper.ToObject(json));
+
+        public void FromJsonData(JsonData data)
+        {
+            base.FromJsonData(data);
+
+            // Every key is read with ToString and then parsed, so a number stored as a JSON number
+            // or as a string loads the same way.
+            string center = data[centerKey].ToString();
+            string width = data[widthKey].ToString();
+            string height = data[heightKey].ToString();
+
+            Vector3 centerVec3 = center.StringToVector3();
+            // save to data
+            var w = Convert.ToSingle(width);
+            var h = Convert.ToSingle(height);
+
+            this.Center = centerVec3;
+            this.Width = w;
+            this.Height = h;
+        }
+
+        /// <summary>
+        /// constructor func
+        /// </summary>
+        /// <param name="id"></param>
+        /// <param name="position"></param>
+        /// <param name="onWall"></param>
+        /// <param name="center"></param>
+        /// <param name="width"></param>
+        /// <param name="height"></param>
+        public Window(string id, Vector3 position, string onWall, Vector3 center, float width, float height)
+            : base(id, position, onWall)
+        {
+            Center = center;
+            Width = width;
+            Height = height;
+        }
+
+        /// <summary>
+        /// Returns true when the rectangle swept from the device's centre along targetDir, width
+        /// wide and length long, has an edge crossing an edge of this window's block box. Devices
+        /// on another wall are never blocked.
+        /// </summary>
+        public bool IsBlocked(EndEntity entityToCheck, Vector3 targetDir, float width, float length, bool useSafeDis)
+        {
+            if (entityToCheck.OnWall.Id != OnWall.Id)
+                return false;
+
+            Vector3 epos = entityToCheck.GetCenter();
+            Vector3 endPoint = epos + targetDir.normalized * length;
+
+            // A half-width vector turned 90 degrees about Y, so the run's two long sides sit
+            // width/2 either side of its axis.
+            Vector3 distuteLine = QuaternionUtility.Euler(0, 90, 0) * targetDir.normalized * width * 0.5f;
+
+            // These four points are the corners of the run rectangle. The "left" pair lies across
+            // its start and the "right" pair across its end.
+            Vector3 leftLineStart = epos + distuteLine;
+            Vector3 leftLineEnd = epos - distuteLine;
+
+            Vector3 rightLineStart = endPoint + distuteLine;
+            Vector3 rightLineEnd = endPoint - distuteLine;
+
+            //see if the space been blocked
+            var TypeOfWall = entityToCheck.OnWall;
+
+            var bRange = GetBlockRange();
+
+            var boundary = bRange.Center;
+            // With useSafeDis each half-extent grows by MinWorkingOffset, so a window of
+            // half-width 0.5 with an offset of 0.1 blocks out to 0.6.
+            float XRange = bRange.XBlockRange + (useSafeDis ? 1 : 0) * EngineeringConstant.MinWorkingOffset;
+            float YRange = bRange.YBlockRange + (useSafeDis ? 1 : 0) * EngineeringConstant.MinWorkingOffset;
+            float ZRange = bRange.ZBlockRange + (useSafeDis ? 1 : 0) * EngineeringConstant.MinWorkingOffset;
+
+            List<List<Vector3>> blockLineStartAndEnd = new List<List<Vector3>>();
+
+            List<List<Vector3>> travelLineStartAndEnd = new List<List<Vector3>>();
+
+            //generate lines
+            if (TypeOfWall.IsWallPlaneXYPlane)
+            {
+                //for xy plane;
+                Vector3 LT = boundary.Clone();
+                LT.x += XRange;
+                LT.y += YRange;
+
+                Vector3 RT = boundary.Clone();
+                RT.x -= XRange;
+                RT.y += YRange;
+
+                Vector3 LB = boundary.Clone();
+                LB.x += XRange;
+                LB.y -= YRange;
+
+                Vector3 RB = boundary.Clone();
+                RB.x -= XRange;
+                RB.y -= YRange;
+
+                blockLineStartAndEnd.Add(new List<Vector3>() { LT.XYtoXZ(), RT.XYtoXZ() });
+                blockLineStartAndEnd.Add(new List<Vector3>() { LT.XYtoXZ(), LB.XYtoXZ() });
+                blockLineStartAndEnd.Add(new List<Vector3>() { RT.XYtoXZ(), RB.XYtoXZ() });
+                blockLineStartAndEnd.Add(new List<Vector3>() { LB.XYtoXZ(), RB.XYtoXZ() });
+
+                travelLineStartAndEnd.Add(new List<Vector3>() { leftLineStart.XYtoXZ(), leftLineEnd.XYtoXZ() });
+                travelLineStartAndEnd.Add(new List<Vector3>() { rightLineStart.XYtoXZ(), rightLineEnd.XYtoXZ() });
+                travelLineStartAndEnd.Add(new List<Vector3>() { rightLineStart.XYtoXZ(), leftLineStart.XYtoXZ() });
+                travelLineStartAndEnd.Add(new List<Vector3>() { leftLineEnd.XYtoXZ(), rightLineEnd.XYtoXZ() });
+            }
+            else
+            {
+                Vector3 LT = boundary.Clone();
+                // On other walls the face spans Z and Y. The Z extent is written into x before the
+                // ZYtoXZ mapping.
+                LT.x = LT.z + ZRange;
+                LT.y += YRange;
+
+                Vector3 RT = boundary.Clone();
+                RT.x = RT.z - ZRange;
+                RT.y += YRange;
+
+                Vector3 LB = boundary.Clone();
+                LB.x = LB.z + ZRange;
+                LB.y -= YRange;
+
+                Vector3 RB = boundary.Clone();
+                RB.x = RB.z - ZRange;
+                RB.y -= YRange;
+
+                blockLineStartAndEnd.Add(new List<Vector3>() { LT.ZYtoXZ(), RT.ZYtoXZ() });
+                blockLineStartAndEnd.Add(new List<Vector3>() { LT.ZYtoXZ(), LB.ZYtoXZ() });
+                blockLineStartAndEnd.Add(new List<Vector3>() { RT.ZYtoXZ(), RB.ZYtoXZ() });
+                blockLineStartAndEnd.Add(new List<Vector3>() { LB.ZYtoXZ(), RB.ZYtoXZ() });
+
+                travelLineStartAndEnd.Add(new List<Vector3>() { leftLineStart.ZYtoXZ(), leftLineEnd.ZYtoXZ() });
+                travelLineStartAndEnd.Add(new List<Vector3>() { rightLineStart.ZYtoXZ(), rightLineEnd.ZYtoXZ() });
+                travelLineStartAndEnd.Add(new List<Vector3>() { rightLineStart.ZYtoXZ(), leftLineStart.ZYtoXZ() });
+                travelLineStartAndEnd.Add(new List<Vector3>() { leftLineEnd.ZYtoXZ(), rightLineEnd.ZYtoXZ() });
+            }
+
+            // Only edge crossings are tested, so a run lying wholly inside the box, or the box
+            // lying wholly inside the run, is not reported as blocked.
+            for (int i = 0; i < blockLineStartAndEnd.Count; i++)
+            {
+                for (int j = 0; j < travelLineStartAndEnd.Count; j++)
+                {
+                    if (Geometric.Meet(blockLineStartAndEnd[i][0], blockLineStartAndEnd[i][1], travelLineStartAndEnd[j][0], travelLineStartAndEnd[j][1]))
+                        return true;
+                } //can be blocked
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The depth half-extent comes from wall thickness and the width half-extent from Width.
+        /// They swap depending on whether the wall runs along X.
+        /// </summary>
+        public BlockRange GetBlockRange()
+        {
+            var pos = Center;
+
+            var h = Height * 0.5f;
+
+            float l, w;
+            var op = this.OnWall.Thickness;
+            l = op * 0.5f;
+            w = Width * 0.5f;
+
+            // Within a 3 tolerance of the X axis, Width lies along x and the thickness along z.
+            // Otherwise the roles are reversed.
+            if (this.OnWall.WallDir.IsDirParallel(GeometricConstant.PositiveXDir, 3f))
+            {
+                //parallel to x
+                l = Width * 0.5f;
+                w = op * 0.5f;
+            }
+
+            return new BlockRange(pos, l, h, w, this);
+        }
+    }
+}
