@@ -4,13 +4,9 @@ using System;
 using System.Linq;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Domain.Data;
-using WiringAlgo_2_0.Domain.PrepareData.SplitWallToWallSegment;
 using WiringAlgo_2_0.Utility.Extension;
-using WiringAlgo_2_0.Utility.DataStructure;
 using LitJson;
 using UnityGeometryHelper;
-using WiringAlgo_2_0.Utility.Delegates;
-using WiringAlgo_2_0.Utility.Debug;
 namespace WiringAlgo_2_0.Entity {
     public class Area : StructureEntity, IJsonAble {
         #region persist data that save in json
@@ -305,18 +301,5 @@ namespace WiringAlgo_2_0.Entity {
         public bool HaveWallSkin() {
             return !dontHaveWallSkin.Contains(WhatArea);
         }
-    }
-
-
-    //Bedroom, Kitchen, LivingRoom, Bathroom, Garden,Garage  对应家庭套餐 的 室内功能
-    // 卫生间，单 卫/双卫 如何区分？ 进门区： 玄关
-    //没有换成和 WhatArea 一样
-    public enum AreaType {
-        Bedroom,
-        Kitchen,
-        LivingRoom,
-        Bathroom,
-        Garage,
-        Garden,
     }
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Exceptions;
 using WiringAlgo_2_0.Utility;
-using WiringAlgo_2_0.Utility.Delegates;
 using WiringAlgo_2_0.Utility.Extension;
 using WiringAlgo_2_0.Utility.UndirectedVHPGraph;
 using UnityGeometryHelper;

@@ -8,7 +8,6 @@ using WiringAlgo_2_0.Exceptions;
 using WiringAlgo_2_0.Utility;
 using UnityEngine;
 using UnityGeometryHelper;
-using WiringAlgo_2_0.Utility.Delegates;
 using WiringAlgo_2_0.Utility.Extension;
 using taltaria.Utility;
 

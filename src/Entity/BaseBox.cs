@@ -76,13 +76,12 @@ namespace WiringAlgo_2_0.Entity
         public string[] SwitchGroupId = new string[4];
 
         public Dictionary<TheType, OnSideType> EleThroughOnSideMap { get; set; }
-        public Dictionary<TheType, List<Vector3>> PointsOnEntity { get; set; }
+        public Dictionary<TheType, List<Vector3>> PointsOnEntity { get; set; } = new Dictionary<TheType, List<Vector3>>();
         //原线路导到线路索引时用的是COnnectPOint，为了兼容性所以新加一个接口
         public Dictionary<TheType, List<ConnectPoint>> PointsOnPlane { get; set; }
         public Dictionary<TheType, bool> TypeUseLeft { get; set; }
         /// <summary>
-        /// PointsOnEntity must already exist before this is called. A box that is both force and
-        /// weak gets both pipe types.
+        /// A box that is both force and weak gets both pipe types.
         /// </summary>
         public void InitPointsOnEntity(Area forceArea, int forceCount, Area weakArea, int weakCount)
         {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityGeometryHelper;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Domain.Data;
-using WiringAlgo_2_0.Interface;
 
 using WiringAlgo_2_0.Utility;
 using WiringAlgo_2_0.Utility.EntityLayerGetter;
@@ -461,7 +460,7 @@ namespace WiringAlgo_2_0.Entity
         /// <summary>
         /// 记录的分类
         /// </summary>
-        private TheType _type = TheType.Empty;
+        private TheType _type = TheType.UnKnown;
 
         /// <summary>
         /// 获取这个点的类型
@@ -469,14 +468,14 @@ namespace WiringAlgo_2_0.Entity
         /// <returns></returns>
         public TheType GetTheType()
         {
-            if (_type !=  TheType.Empty)
+            if (_type !=  TheType.UnKnown)
             {
                 return _type;
             }
 
             var theType = this.EntityBelongsTo.TheType;
 
-            if (theType == TheType.Empty)
+            if (theType == TheType.UnKnown)
             {
                 if (LoopIdDispatcher.IsForceId(EleLoopId))
                 {

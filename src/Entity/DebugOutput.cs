@@ -4,7 +4,6 @@ using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityGeometryHelper;
-using WiringAlgo_2_0.Interface;
 using WiringAlgo_2_0.Utility.Extension;
 
 

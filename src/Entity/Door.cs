@@ -13,18 +13,9 @@ using LitJson;
 using UnityEngine;
 
 using UnityGeometryHelper;
-using UnityUtil;
 
 namespace WiringAlgo_2_0.Entity
 {
-    public enum OnSideType
-    {
-        Unknown,
-        AtEndOrB,
-        AtStartOrA,
-        AtSelfOrMid,
-    }
-
     public class Door : PlacedStructureEntity, IBlocker, IJsonAble, IConnecter
     {
         #region Field
@@ -57,11 +48,11 @@ namespace WiringAlgo_2_0.Entity
 
         #region 点位相关
 
-        public Dictionary<TheType, List<Vector3>> PointsOnEntity { get; set;}
+        public Dictionary<TheType, List<Vector3>> PointsOnEntity { get; set;} = new Dictionary<TheType, List<Vector3>>();
 
         public Dictionary<TheType, List<ConnectPoint>> PointsOnPlane { get; set; }
 
-        public Dictionary<TheType, bool> TypeUseLeft { get; set; }
+        public Dictionary<TheType, bool> TypeUseLeft { get; set; } = new Dictionary<TheType, bool>();
 
 
         /// <summary>

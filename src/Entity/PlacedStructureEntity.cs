@@ -12,7 +12,6 @@ using LitJson;
 using UnityEngine;
 
 using UnityGeometryHelper;
-using UnityUtil;
 
 namespace WiringAlgo_2_0.Entity
 {

@@ -1,5 +1,3 @@
-using Common.Controller;
-using Common.Util;
 using LitJson;
 using System;
 using System.Collections.Generic;
@@ -7,13 +5,10 @@ using System.Linq;
 using UnityGeometryHelper;
 using UnityEngine;
 using WiringAlgo_2_0.AlgoMain.GeneralAlgo;
-using WiringAlgo_2_0.AlgoMain.GeneralAlgo.Graph;
-using WiringAlgo_2_0.AlgoMain.GeneralAlgo.WallPowerConfig;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Domain;
 using WiringAlgo_2_0.Domain.Data;
 using WiringAlgo_2_0.Exceptions;
-using WiringAlgo_2_0.Model;
 using WiringAlgo_2_0.Utility;
 using WiringAlgo_2_0.Utility.Extension;
 
@@ -30,10 +25,10 @@ namespace WiringAlgo_2_0.Entity
             Bearing, Normal, Light
         }
         #region AreaAcceptPointInit
-        public Dictionary<TheType, OnSideType> EleThroughOnSideMap { get; set; }
-        public Dictionary<TheType, List<Vector3>> PointsOnEntity { get; set; }
+        public Dictionary<TheType, OnSideType> EleThroughOnSideMap { get; set; } = new Dictionary<TheType, OnSideType>();
+        public Dictionary<TheType, List<Vector3>> PointsOnEntity { get; set; } = new Dictionary<TheType, List<Vector3>>();
         public Dictionary<TheType, List<ConnectPoint>> PointsOnPlane { get; set; }
-        public Dictionary<TheType, bool> TypeUseLeft { get; set; }
+        public Dictionary<TheType, bool> TypeUseLeft { get; set; } = new Dictionary<TheType, bool>();
         #endregion
 
         #region VariableAcceptPointInit
@@ -55,7 +50,7 @@ namespace WiringAlgo_2_0.Entity
             remainder_.Remove(forceArea);
             EntityBase befForceEntity = remainder_[0].CloseConnecter.SaveGet(TheType.ForceElePipe);
             List<Area> remainder = AreaOnSide;
-            remainder.Remove(forceArea);
+            remainder.Remove(weakArea);
             EntityBase befWeakEntity = remainder[0].CloseConnecter.SaveGet(TheType.WeakElePipe);
 
             // If both counts are zero, both single layouts run with a count of zero.
@@ -174,6 +169,30 @@ namespace WiringAlgo_2_0.Entity
             var pipeOffset = EngineeringConstant.EleElvPipeOffset + EngineeringConstant.EleElvPipeR;
             var points = PointSequenceUtility.GeneratePointsToward(start, safeDir, pipeOffset, count);
             PointsOnEntity.Add(type, points);
+        }
+
+        /// <summary>
+        /// Records, per pipe type, the wall end the pipes pass: the end nearer to the previous
+        /// connecter in the area on the other side. Without one nothing is set, as on Door.
+        /// </summary>
+        public void InitEleThroughOnSideOnEntity(Area forceArea, int forceCount, Area weakArea, int weakCount)
+        {
+            InitEleThroughOnSideOnEntity_Single(forceArea, TheType.ForceElePipe);
+            InitEleThroughOnSideOnEntity_Single(weakArea, TheType.WeakElePipe);
+        }
+
+        private void InitEleThroughOnSideOnEntity_Single(Area area, TheType type)
+        {
+            List<Area> remainder = AreaOnSide;
+            remainder.Remove(area);
+            EntityBase befEntity = remainder[0].CloseConnecter.SaveGet(type);
+            if (befEntity == null)
+            {
+                return;
+            }
+            var befPoint = befEntity.SimplePosition;
+            var isStart = befPoint.XZDistance(WallStartPoint) < befPoint.XZDistance(WallEndPoint);
+            EleThroughOnSideMap.TrickyAdd(type, isStart ? OnSideType.AtStartOrA : OnSideType.AtEndOrB);
         }
         #endregion
         #region Data

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using WiringAlgo_2_0.Utility.Extension;
 using WiringAlgo_2_0.Entity.WaterEntity;
-using WiringAlgo_2_0.Utility.Algo;
-using WiringAlgo_2_0.Utility.Delegates;
 using System.Linq;
 
 namespace WiringAlgo_2_0.Entity
@@ -348,7 +346,7 @@ namespace WiringAlgo_2_0.Entity
         public static bool SideAreaType(this WallSegment wall)
         {
             return wall.OnWallLeftArea != null &&
-                wall.OnWallLeftArea.Type == AreaType.Room &&
+                wall.OnWallLeftArea.Type == AreaType.LivingArea &&
                 wall.OnWallRightArea != null &&
                 wall.OnWallRightArea.Type == AreaType.PublicArea;
         }

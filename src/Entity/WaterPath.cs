@@ -62,7 +62,7 @@ namespace WiringAlgo_2_0.Entity
             else if (data.Keys.Contains("IsHot"))
             {
                 bool isHot = Convert.ToBoolean(data["IsHot"].ToString());
-                PathType = isHot ? TheType.Hot : TheType.Cold;
+                PathType = isHot ? TheType.HotWaterPipe : TheType.ColdWaterPipe;
             }   
         }
 

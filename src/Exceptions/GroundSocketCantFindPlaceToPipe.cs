@@ -1,8 +1,6 @@
 using UnityEngine;
 using WiringAlgo_2_0.Domain.Data;
-using WiringAlgo_2_0.Domain.PipeObjectCenter;
 using WiringAlgo_2_0.Entity;
-using WiringAlgo_2_0.GenerateFile.SubProcess;
 using WiringAlgo_2_0.Utility.Extension;
 
 namespace WiringAlgo_2_0.Exceptions

@@ -1,5 +1,4 @@
 using WiringAlgo_2_0.Entity;
-using WiringAlgo_2_0.Utility.Delegates;
 using WiringAlgo_2_0.Utility.Extension;
 
 namespace WiringAlgo_2_0.Exceptions

@@ -1,8 +1,6 @@
 using LitJson;
 using WiringAlgo_2_0.Domain.Data;
-using WiringAlgo_2_0.Domain.Data.BindModel;
 using WiringAlgo_2_0.Entity;
-using WiringAlgo_2_0.Utility.Delegates;
 using WiringAlgo_2_0.Utility.Extension;
 
 namespace WiringAlgo_2_0.Exceptions

@@ -1,6 +1,5 @@
 using WiringAlgo_2_0.Domain.Data;
 using WiringAlgo_2_0.Entity;
-using WiringAlgo_2_0.Utility.Delegates;
 using WiringAlgo_2_0.Utility.Extension;
 
 namespace WiringAlgo_2_0.Exceptions

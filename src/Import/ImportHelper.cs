@@ -10,18 +10,9 @@ using WiringAlgo_2_0.Domain;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.Entity.WaterEntity;
 using WiringAlgo_2_0.Import.FromServer;
-using WiringAlgo_2_0.Utility.Client;
-using WiringAlgo_2_0.Utility.Delegates;
-using WiringAlgo_2_0.Utility.ExportRelated;
 using WiringAlgo_2_0.Utility.Extension;
-using WiringAlgo_2_0.Utility.Extension.UnityGeoHelper;
-using WiringAlgo_2_0.Utility.Tool.BriveNor;
-using Comparer = WiringAlgo_2_0.Utility.Extension.Comparer;
-using Debug = UnityEngine.Debug;
 using Door = WiringAlgo_2_0.Entity.Door;
 using UnityEngine;
-using WiringAlgo_2_0.Utility.Extension.GeometryHelper;
-using WiringAlgo_2_0.Entity.Nav;
 
 
 namespace WiringAlgo_2_0.Import
@@ -616,7 +607,7 @@ namespace WiringAlgo_2_0.Import
 
         bool IsAreaLiving(int toCheck)
         {
-            return toCheck == (int)JavaAreaType.Living ||  toCheck == (int)JavaAreaType.Living2;
+            return toCheck == (int)WhatArea.LivingRoom ||  toCheck == (int)WhatArea.LivingRoomAndDiningRoom;
         }
 
         public string GetPoints(string oriJson)
@@ -1019,14 +1010,14 @@ namespace WiringAlgo_2_0.Import
             // code reports an in-plane inlet.
             if (code == (int)Tag.QIANZHIGUOLVQI_ZUO)
             {
-                return ((int)BasicWaterEntity.InternalDirType.InWall_left).ToString();
+                return ((int)WaterEntityBase.InternalDirType.InWall_left).ToString();
             }
             else if (code == (int)Tag.QIANZHIGUOLVQI_YOU)
             {
-                return ((int)BasicWaterEntity.InternalDirType.InWall_right).ToString();
+                return ((int)WaterEntityBase.InternalDirType.InWall_right).ToString();
             }
             else
-                return ((int)BasicWaterEntity.InternalDirType.InPlane).ToString();
+                return ((int)WaterEntityBase.InternalDirType.InPlane).ToString();
 
         }
 

@@ -20,7 +20,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="selection"></param>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static T1 FindClosestPoint<T1, T2>(ICollection<T1> selection, ICollection<T2> target, Delegates.GetDistanceBetween<T1, T2> calculator) {
+        public static T1 FindClosestPoint<T1, T2>(this ICollection<T1> selection, ICollection<T2> target, Delegates.GetDistanceBetween<T1, T2> calculator) {
             if (selection.IsEmptyOrNull() || target.IsEmptyOrNull() || calculator == null) {
                 throw new FatalError("EmptyListFinderList");
             }
@@ -47,7 +47,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="target"></param>
         /// <param name="calculator"></param>
         /// <returns></returns>
-        public static T1 FindClosestPoint<T1, T2>(ICollection<T1> selection, T2 target, Delegates.GetDistanceBetween<T1, T2> calculator) {
+        public static T1 FindClosestPoint<T1, T2>(this ICollection<T1> selection, T2 target, Delegates.GetDistanceBetween<T1, T2> calculator) {
             if (selection.IsEmptyOrNull() || target == null || calculator == null) {
                 throw new FatalError("EmptyListFinder");
             }
@@ -70,7 +70,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <typeparam name="T1"></typeparam>
         /// <param name="selection"></param>
         /// <returns></returns>
-        public static T1 FindFarestPoint<T1, T2>(ICollection<T1> selection, ICollection<T2> target, Delegates.GetDistanceBetween<T1, T2> calculator) {
+        public static T1 FindFarestPoint<T1, T2>(this ICollection<T1> selection, ICollection<T2> target, Delegates.GetDistanceBetween<T1, T2> calculator) {
             return FindClosestPoint(selection, target, (a, b) => { return -calculator(a, b); });
         }
         /// <summary>
@@ -80,7 +80,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="target"></param>
         /// <param name="calculator"></param>
         /// <returns></returns>
-        public static T1 FindFarestPoint<T1, T2>(ICollection<T1> selection, T2 target, Delegates.GetDistanceBetween<T1, T2> calculator) {
+        public static T1 FindFarestPoint<T1, T2>(this ICollection<T1> selection, T2 target, Delegates.GetDistanceBetween<T1, T2> calculator) {
             if (selection.IsEmptyOrNull() || target == null || calculator == null) {
                 throw new FatalError("EmptyListFinderFarest");
             }
@@ -165,7 +165,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="checkP"></param>
         /// <param name="calc"></param>
         /// <returns></returns>
-        public static List<T> SortByDistanceFromCloseToFar<T>(List<T> toSort, T checkP, Delegates.GetDistanceBetween<T, T> calc) where T : class {
+        public static List<T> SortByDistanceFromCloseToFar<T>(this List<T> toSort, T checkP, Delegates.GetDistanceBetween<T, T> calc) where T : class {
             if (toSort == null || toSort.Count < 2) {
                 return toSort;
             }
@@ -189,7 +189,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="checkP"></param>
         /// <param name="calc"></param>
         /// <returns></returns>
-        public static List<T> SortByDistanceFromCloseToFar<T>(List<T> toSort, Vector3 checkP, Delegates.GetDistanceBetween<T, Vector3> calc) {
+        public static List<T> SortByDistanceFromCloseToFar<T>(this List<T> toSort, Vector3 checkP, Delegates.GetDistanceBetween<T, Vector3> calc) {
             if (toSort == null || toSort.Count < 2) {
                 return toSort;
             }

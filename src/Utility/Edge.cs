@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityGeometryHelper;
-using Vector2 = System.Numerics.Vector2;
+using WiringAlgo_2_0.Utility.Extension;
 
 namespace WiringAlgo_2_0.Utility {
     /// <summary>

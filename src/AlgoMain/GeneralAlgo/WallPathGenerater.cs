@@ -3,7 +3,7 @@ using System.Linq;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.Utility;
-using WiringAlgo_2_0.Utility.Delegates;
+using static WiringAlgo_2_0.Utility.Delegates;
 using WiringAlgo_2_0.Utility.Extension;
 
 

@@ -18,8 +18,6 @@ using WiringAlgo_2_0.Result;
 using WiringAlgo_2_0.Utility;
 using WiringAlgo_2_0.Entity.WaterEntity;
 using static WiringAlgo_2_0.Constant.Strings;
-using Debug = UnityEngine.Debug;
-using WiringAlgo_2_0.Entity.EleEntity;
 using WiringAlgo_2_0.Utility.Extension;
 
 #endregion

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using WiringAlgo_2_0.Entity;
 using taltaria.Utility;
-using static Delegates;
 
 namespace WiringAlgo_2_0.Utility.Extension
 {

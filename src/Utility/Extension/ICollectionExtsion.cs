@@ -22,6 +22,10 @@ namespace WiringAlgo_2_0.Utility.Extension
         {
             return toCheck == null || toCheck.Count == 0;
         }
+        public static bool IsEmptyOrNull(this string toCheck)
+        {
+            return string.IsNullOrEmpty(toCheck);
+        }
         /// <summary>
         /// 集合里有一种或多种类型
         /// </summary>
@@ -599,6 +603,24 @@ namespace WiringAlgo_2_0.Utility.Extension
             return data;
         }
         /// <summary>
+        /// Each member's own ToJsonData; "" for an empty or null list.
+        /// </summary>
+        public static JsonData ToJsonData<T>(this List<T> toChange) where T : IJsonAble
+        {
+            return toChange.ToJsonData(a => a.ToJsonData());
+        }
+        public static List<string> ToStringList(this JsonData data)
+        {
+            return data.ToObjectList(a => a.ToString());
+        }
+        /// <summary>
+        /// The value under key, or null when the key is missing.
+        /// </summary>
+        public static JsonData SaveGet(this JsonData data, string key)
+        {
+            return data.Keys.Contains(key) ? data[key] : null;
+        }
+        /// <summary>
         /// // 转换成什么值得用转换器说了算
         /// </summary>
         public static List<T> ToObjectList<T>(this JsonData data, Delegates.ToObject<T> toObj)
@@ -1125,6 +1147,40 @@ namespace WiringAlgo_2_0.Utility.Extension
                 }
             }
             return false;
+        }
+        public static List<EntityBase> ToEntityBases(this List<EndEntity> list)
+        {
+            return list.ToType<EndEntity, EntityBase>();
+        }
+        /// <summary>
+        /// Each point of the paths with the points next to it on any path, both ways.
+        /// </summary>
+        public static Dictionary<Vector3, List<Vector3>> GetPointMap(this List<WaterPath> paths)
+        {
+            Dictionary<Vector3, List<Vector3>> map = new Dictionary<Vector3, List<Vector3>>();
+            foreach (var path in paths)
+            {
+                for (int i = 0; i < path.Points.Count - 1; i++)
+                {
+                    map.DoubleAddOrNew(path.Points[i], path.Points[i + 1]);
+                }
+            }
+            return map;
+        }
+        /// <summary>
+        /// Every path split into two-point segments of the same type.
+        /// </summary>
+        public static List<WaterPath> BreakToMinSegs(this List<WaterPath> paths)
+        {
+            List<WaterPath> segs = new List<WaterPath>();
+            foreach (var path in paths)
+            {
+                for (int i = 0; i < path.Points.Count - 1; i++)
+                {
+                    segs.Add(new WaterPath(new List<Vector3> { path.Points[i], path.Points[i + 1] }, path.PathType));
+                }
+            }
+            return segs;
         }
         public static List<ConnectPoint> RemoveLightAndSwitchConnectPoints(this List<ConnectPoint> points)
         {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Entity;
-using WiringAlgo_2_0.Instrument;
 using WiringAlgo_2_0.Utility.Extension;
 using UnityEngine;
 using taltaria.Utility;

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace WiringAlgo_2_0.Entity.WaterEntity
+{
+    /// <summary>
+    /// 冷水消耗口
+    /// </summary>
+    public class ColdWaterConsumer : WaterEntityBase
+    {
+        public ColdWaterConsumer() { }
+        public ColdWaterConsumer(string id, Vector3 position, string onWallId, string inAreaId, Vector3 forwardDir, Vector3 downDir, Vector3 pipeInterfacePoint)
+            : base(id, position, onWallId, inAreaId, forwardDir, downDir, pipeInterfacePoint) { }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+using WiringAlgo_2_0.AlgoMain;
+using WiringAlgo_2_0.Constant;
+using WiringAlgo_2_0.Entity;
+using WiringAlgo_2_0.Result;
+using Xunit;
+
+namespace WiringAlgo_2_0.Tests
+{
+    public class ResultJsonTests
+    {
+        [Fact]
+        public void AlgoResultWriteThenReadGivesSamePaths()
+        {
+            TestSetup.ResetSingletons();
+            var ele = new ElePath
+            {
+                Points = new List<Vector3> { new Vector3(0.1f, 0.3f, 0f), new Vector3(2.25f, 0.3f, 0f), new Vector3(2.25f, 2.7f, 1.5f) },
+                IsForce = true, InLoopId = 3, LoopPower = 2200,
+                LineTypes = new List<ElePath.LineType> { ElePath.LineType.NormalEle, ElePath.LineType.PlaneEle },
+            };
+            var water = new WaterPath(new List<Vector3> { new Vector3(1f, 0f, 1f), new Vector3(1f, 0f, 3.5f) }, TheType.HotWaterPipe);
+            var written = new AlgoResult
+            {
+                EleResult = new EleMainResult(new List<ElePath> { ele }),
+                WaterResult = new WaterMainResult(new List<WaterPath> { water }),
+            };
+
+            var read = new AlgoResult();
+            read.FromJson(written.ToJsonData().ToJson());
+
+            var readEle = Assert.Single(read.EleResult.ElePaths);
+            Assert.Equal(ele.Points, readEle.Points);
+            Assert.True(readEle.IsForce);
+            Assert.Equal(3, readEle.InLoopId);
+            Assert.Equal(2200, readEle.LoopPower);
+            Assert.Equal(ele.LineTypes, readEle.LineTypes);
+            Assert.Equal(water, Assert.Single(read.WaterResult.Paths));
+        }
+    }
+}
