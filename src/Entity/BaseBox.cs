@@ -345,19 +345,21 @@ namespace WiringAlgo_2_0.Entity
             if (data.Keys.Contains(LightGroupIdKey) && data[LightGroupIdKey] != null)
             {
                 var value = data[LightGroupIdKey].ToString();
-                LightGroupId = value;
+                LightGroupId = value == "null" ? null : value;
             }
             if (data.Keys.Contains(ControlLightGroupIdKey) && data[ControlLightGroupIdKey] != null)
             {
                 var value_get = JsonMapper.ToObject(data[ControlLightGroupIdKey].ToJson());
-                // Null entries are dropped, so the array can be shorter than the four slots the
-                // field starts with.
-                ControlLightGroupId = value_get.ToObjectList(a => (a != null) ? a.ToString() : null).RemoveBy(a => a == null).ToArray();
+                // Null entries keep their slot, and the array keeps at least the four slots the
+                // field starts with (UpdateSwitchGroupLoop reads slots 0 to 3).
+                ControlLightGroupId = value_get.ToObjectList(a => (a != null && a.ToString() != "null") ? a.ToString() : null).ToArray();
+                Array.Resize(ref ControlLightGroupId, Math.Max(4, ControlLightGroupId.Length));
             }
             if (data.Keys.Contains(SwitchGroupKey) && data[SwitchGroupKey] != null)
             {
                 var value_get = JsonMapper.ToObject(data[SwitchGroupKey].ToJson());
-                SwitchGroupId = value_get.ToObjectList(a => (a != null) ? a.ToString() : null).RemoveBy(a => a == null).ToArray();
+                SwitchGroupId = value_get.ToObjectList(a => (a != null && a.ToString() != "null") ? a.ToString() : null).ToArray();
+                Array.Resize(ref SwitchGroupId, Math.Max(4, SwitchGroupId.Length));
             }
             if (data.Keys.Contains(IsHiddenKey) && data[IsHiddenKey] != null)
             {
@@ -386,8 +388,7 @@ namespace WiringAlgo_2_0.Entity
             }
         }
         /// <summary>
-        /// Null group ids are written as the string "null". On reading they come back as "null",
-        /// not as null.
+        /// Null group ids are written as the string "null", which FromJsonData reads back as null.
         /// </summary>
         public override JsonData ToJsonData()
         {

@@ -30,7 +30,7 @@ namespace WiringAlgo_2_0.Entity
         /// generate window object in json
         /// </summary>
         /// <returns></returns>
-        public JsonData ToJsonData()
+        public override JsonData ToJsonData()
         {
             JsonData jd = base.ToJsonData();
 
@@ -43,9 +43,9 @@ namespace WiringAlgo_2_0.Entity
             return jd;
         }
 
-        public void FromJson(string json) => FromJsonData(JsonMapper.ToObject(json));
+        public override void FromJson(string json) => FromJsonData(JsonMapper.ToObject(json));
 
-        public void FromJsonData(JsonData data)
+        public override void FromJsonData(JsonData data)
         {
             base.FromJsonData(data);
 
@@ -65,6 +65,8 @@ namespace WiringAlgo_2_0.Entity
             this.Height = h;
         }
 
+        public Window() : base() { }
+
         /// <summary>
         /// constructor func
         /// </summary>
@@ -75,7 +77,7 @@ namespace WiringAlgo_2_0.Entity
         /// <param name="width"></param>
         /// <param name="height"></param>
         public Window(string id, Vector3 position, string onWall, Vector3 center, float width, float height)
-            : base(id, position, onWall)
+            : base(onWall, id, position)
         {
             Center = center;
             Width = width;

@@ -1,6 +1,10 @@
+using System;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using WiringAlgo_2_0._MainProgram;
+using WiringAlgo_2_0.Domain.Data;
 using Xunit;
 
 // The code keeps its state in singletons, so the tests run one at a time.
@@ -26,6 +30,30 @@ namespace WiringAlgo_2_0.Tests
             {
                 type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             }
+        }
+
+        internal static string ExamplePath(string name)
+        {
+            return Path.Combine(AppContext.BaseDirectory, "examples", name);
+        }
+
+        /// <summary>
+        /// Runs the start on a file, from a new program state.
+        /// </summary>
+        internal static ProgramResult Run(string path)
+        {
+            ResetSingletons();
+            return Program.Run(path);
+        }
+
+        /// <summary>
+        /// The example house as the start leaves it, checked to have run without errors.
+        /// </summary>
+        internal static DataContainer PreparedHouse()
+        {
+            var errors = Run(ExamplePath("house.json")).ErrorJsonData;
+            Assert.False(errors.IsArray, errors.IsArray ? errors.ToJson() : null);
+            return DataContainer.Instance;
         }
     }
 }

@@ -1,0 +1,75 @@
+using System;
+using System.Globalization;
+using System.IO;
+using WiringAlgo_2_0.Domain.Data;
+using WiringAlgo_2_0.Exceptions;
+using WiringAlgo_2_0.Result;
+using WiringAlgo_2_0.Utility;
+
+namespace WiringAlgo_2_0._MainProgram
+{
+    /// <summary>
+    /// The start: reads a house from the file named on the command line, prepares it and prints
+    /// the ProgramResult as JSON on stdout. Errors go into the result's ErrorMassage.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Log._Info = a => Console.Error.WriteLine(a);
+            Console.WriteLine(Run(args.Length > 0 ? args[0] : null).ToJsonData().ToJson());
+        }
+
+        public static ProgramResult Run(string inputPath)
+        {
+            DataContainer container = DataContainer.Instance;
+            try
+            {
+                ProgramInput input = new ProgramInput();
+                input.FromJson(File.ReadAllText(inputPath));
+                container.FromJsonData(input.DataContainerData);
+                Prepare(container);
+            }
+            catch (Exception e)
+            {
+                ExceptionManager.Instance.ExceptionOccoured(e);
+            }
+            return new ProgramResult
+            {
+                ResultJsonData = new AlgoResult { EleResult = container.EleMainRes, WaterResult = container.WaterMainRes }.ToJsonData(),
+                ErrorJsonData = ExceptionManager.Instance.ToSerableErrorData(),
+            };
+        }
+
+        /// <summary>
+        /// The preparation steps in the order their code needs; references are resolved again
+        /// after each step that adds, removes or moves entities.
+        /// </summary>
+        public static void Prepare(DataContainer container)
+        {
+            container.UpdateAllReference();
+            container.UpdateConnectWall();
+            container.UpdateEntityOnConnectWall();
+            container.UpdateAllReference();
+            container.UpdateAreaPoints();
+
+            container.UpdateWaterCountInArea();
+            container.UpdateWaterPos();
+            container.UpdateHotWaterSupplyer();
+            container.UpdateDoubleConsumer();
+            container.UpdateAllReference();
+
+            container.UpdateLightAndGroundSocketForwardAndDown();
+            container.UpdateSwitchGroupLoop();
+            container.UpdateNoLoopSwitchAndLight();
+            container.UpdateCustomGroupIndex();
+            container.UpdateAllReference();
+            container.UpdateOnWallStartEndEntity();
+            container.UpdateAreaStruct();
+
+            container.InitAllBaseBox();
+        }
+    }
+}
