@@ -1,16 +1,20 @@
 using System;
 using System.Globalization;
 using System.IO;
+using LitJson;
+using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Domain.Data;
 using WiringAlgo_2_0.Exceptions;
+using WiringAlgo_2_0.Import;
 using WiringAlgo_2_0.Result;
 using WiringAlgo_2_0.Utility;
 
 namespace WiringAlgo_2_0._MainProgram
 {
     /// <summary>
-    /// The start: reads a house from the file named on the command line, prepares it and prints
-    /// the ProgramResult as JSON on stdout. Errors go into the result's ErrorMassage.
+    /// The start: reads a house (the algorithm's input or a server export) from the file named on
+    /// the command line, prepares it and prints the ProgramResult as JSON on stdout. Errors go
+    /// into the result's ErrorMassage.
     /// </summary>
     public static class Program
     {
@@ -27,8 +31,15 @@ namespace WiringAlgo_2_0._MainProgram
             DataContainer container = DataContainer.Instance;
             try
             {
+                string json = File.ReadAllText(inputPath);
+                if (!JsonMapper.ToObject(json).Keys.Contains(Strings.MainJsonDataKey.DataKey))
+                {
+                    // A server export: converted by the templates shipped beside the program.
+                    ImportHelper.Instance.SetHead(Path.Combine(AppContext.BaseDirectory, "J2JConvertConfigs") + "/");
+                    json = ImportHelper.Instance.InitDataContainerFromJson(json);
+                }
                 ProgramInput input = new ProgramInput();
-                input.FromJson(File.ReadAllText(inputPath));
+                input.FromJson(json);
                 container.FromJsonData(input.DataContainerData);
                 Prepare(container);
             }

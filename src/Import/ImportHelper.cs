@@ -464,12 +464,8 @@ namespace WiringAlgo_2_0.Import
                 allAreaIds.AppendNoDup(eachArea);
             }
 
-            if (allAreaIds.IsEmptyOrNull())
-            {
-                return string.Empty;
-            }
-
-            return allAreaIds.ToJsonData((string a) => a).ToJson();
+            // A wall holds one area id: the first one named.
+            return allAreaIds.Find(a => !a.IsEmptyOrNull()) ?? string.Empty;
         }
 
         public string GetLeftAreaId(string oriJson)
@@ -651,9 +647,8 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var clientIdListString = SaveGet(data, "modelIdList").ToString();
-            // This method splits on '/', unlike the '|' used for end-entity ids from the same
-            // "modelIdList" field.
-            var stringList = StringToStringList(clientIdListString, '/');
+            // "modelIdList" lists every model of the area, split on '|' as for the end-entity ids.
+            var stringList = StringToStringList(clientIdListString, '|');
 
             stringList.RemoveAll(a => a.IsEmptyOrNull());
             if (stringList.IsEmptyOrNull())

@@ -64,7 +64,7 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// </summary>
         public static Vector3 ToM(this Vector3 inMM)
         {
-            return inMM * 0.001f;
+            return inMM / 1000f;
         }
 
         /// <summary>
