@@ -457,21 +457,20 @@ namespace WiringAlgo_2_0.Entity
             else
             {
                 Vector3 blockLU = blockCenter.Clone();
-                // The wall-plane horizontal coordinate is taken from z and stored in x before the
-                // ZY projection.
-                blockLU.x = blockLU.z + zBlockRange;
+                // The wall-plane horizontal coordinate is z, which ZYtoXZ maps to x.
+                blockLU.z += zBlockRange;
                 blockLU.y += yBlockRange;
 
                 Vector3 blockRU = blockCenter.Clone();
-                blockRU.x = blockRU.z - zBlockRange;
+                blockRU.z -= zBlockRange;
                 blockRU.y += yBlockRange;
 
                 Vector3 blockLD = blockCenter.Clone();
-                blockLD.x = blockLD.z + zBlockRange;
+                blockLD.z += zBlockRange;
                 blockLD.y = blockLD.y - yBlockRange;
 
                 Vector3 blockRD = blockCenter.Clone();
-                blockRD.x = blockRD.z - zBlockRange;
+                blockRD.z -= zBlockRange;
                 blockRD.y = blockRD.y - yBlockRange;
 
                 blockPlane.Add(new List<Vector3> { blockLU.ZYtoXZ(), blockRU.ZYtoXZ() });

@@ -895,8 +895,8 @@ namespace WiringAlgo_2_0.Entity
 
         public bool IsWallPlaneXYPlane
         {
-            // test if dir close to Z
-            get { return Geometric.IsDirParallel(WallDir, GeometricConstant.PositiveZDir, 3); }
+            // the wall runs along X, so its face spans X and Y
+            get { return Geometric.IsDirParallel(WallDir, GeometricConstant.PositiveXDir, 3); }
         }
 
         /// <summary>

@@ -616,7 +616,7 @@ namespace WiringAlgo_2_0.Entity
                     {
                         newGroup.AddNoDup(wallsCopy[i]);
                         wallsCopy.RemoveAt(i);
-                        i = 0;
+                        i = -1;
                     }
                 }
                 result.Add(newGroup);
@@ -634,7 +634,7 @@ namespace WiringAlgo_2_0.Entity
                         result[i].AppendNoDup(result[j]);
                         result.RemoveAt(j);
                         i = 0;
-                        j = 1;
+                        j = 0;
                     }
                 }
             }

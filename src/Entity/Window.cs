@@ -158,21 +158,20 @@ namespace WiringAlgo_2_0.Entity
             else
             {
                 Vector3 LT = boundary.Clone();
-                // On other walls the face spans Z and Y. The Z extent is written into x before the
-                // ZYtoXZ mapping.
-                LT.x = LT.z + ZRange;
+                // On other walls the face spans Z and Y, which ZYtoXZ maps to x and z.
+                LT.z += ZRange;
                 LT.y += YRange;
 
                 Vector3 RT = boundary.Clone();
-                RT.x = RT.z - ZRange;
+                RT.z -= ZRange;
                 RT.y += YRange;
 
                 Vector3 LB = boundary.Clone();
-                LB.x = LB.z + ZRange;
+                LB.z += ZRange;
                 LB.y -= YRange;
 
                 Vector3 RB = boundary.Clone();
-                RB.x = RB.z - ZRange;
+                RB.z -= ZRange;
                 RB.y -= YRange;
 
                 blockLineStartAndEnd.Add(new List<Vector3>() { LT.ZYtoXZ(), RT.ZYtoXZ() });
