@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WiringAlgo_2_0.Domain;
+using WiringAlgo_2_0.Domain.Data;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.Entity.WaterEntity;
 using WiringAlgo_2_0.Utility;
@@ -58,6 +59,19 @@ namespace WiringAlgo_2_0.Tests
             Assert.Contains(outline, p => p.IsClose(new Vector3(0.12f, 0f, 0.12f), 0.001f));
             Assert.Contains(outline, p => p.IsClose(new Vector3(3.94f, 0f, 0.12f), 0.001f));
             Assert.Contains(outline, p => p.IsClose(new Vector3(4f, 0f, -0.12f), 0.001f));
+        }
+
+        [Fact]
+        public void JointOfOffsetWallsBecomesAWallBetweenTheRooms()
+        {
+            // Mirror of the example in z, with the bathroom's south wall 0.1 off the living
+            // room's: the connect wall's walls meet at two points, and a wall is made between them.
+            var errors = TestSetup.Run(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "offset-joint-house.json")).ErrorJsonData;
+            Assert.False(errors.IsArray);
+            var joint = DataContainer.Instance.GetWallById("W7_0");
+
+            Assert.Equal(new Vector3(4f, 0f, -0.1f), joint.WallEndPoint);
+            Assert.Equal("A1", joint.OnWallRightAreaId);
         }
 
         [Fact]

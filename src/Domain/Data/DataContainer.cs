@@ -1053,7 +1053,7 @@ namespace WiringAlgo_2_0.Domain.Data
                             stale = cuOtR.DeepClone();
                         foreach (WallSegment testWall in generateWall_Cut[false])
                         {
-                            if (testWall.IsPointOnWallLeft(testWall.WallCenterPoint))
+                            if (testWall.IsPointOnWallLeft(thisNewWall.WallCenterPoint))
                             {
                                 if (stale.Contains(testWall.OnWallLeftAreaId))
                                 {
