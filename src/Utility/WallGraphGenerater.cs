@@ -48,6 +48,10 @@ namespace WiringAlgo_2_0.Utility {
                 pToWallMap.Add(nowP, node);
                 res.Add(node);
             }
+            foreach (var item in allWalls) {
+                item.NodeAtStart = pToWallMap[item.WallStartPoint];
+                item.NodeAtEnd = pToWallMap[item.WallEndPoint];
+            }
             // 获得墙的连接关系
             foreach (var item in pToWallMap) {
                 var nowP = item.Key;
