@@ -258,8 +258,8 @@ namespace WiringAlgo_2_0.Utility
             return res;
         }
         /// <summary>
-        /// Returns 0 when the node is outside Nodes or has no links; otherwise the result is the
-        /// WallNode's ConnectedEdge count and the tally in res is not returned.
+        /// Returns 0 when the node is outside Nodes or has no links; otherwise the number of its
+        /// links to nodes in Nodes.
         /// </summary>
         public int GetTrueConnectCountMap(IUndirectedGraphNode node)
         {
@@ -275,7 +275,7 @@ namespace WiringAlgo_2_0.Utility
                     res += 1;
                 }
             }
-            return ((WallNode)node).ConnectedEdge.Count;
+            return res;
         }
 
         /// <summary>
