@@ -188,7 +188,7 @@ namespace WiringAlgo_2_0.Utility {
                 for (int i = 0; i < length; i++) {
                     for (int j = 0; j < length; j++) {
                         if (i != j && i != k && j != k) {
-                            float connectDis = connectMap[k, k] + connectMap[k, j] + connectMap[i, k];
+                            float connectDis = connectMap[i, k] + connectMap[k, j];
                             if (connectDis < connectMap[i, j]) {
                                 changed = true;
 
