@@ -244,12 +244,14 @@ namespace WiringAlgo_2_0.AlgoMain.WaterAlgo
                 }
 
                 removedPoints.AppendNoDup(notKeyLeafPoint);
+                foreach (var item in pointMap.Values)
+                {
+                    item.RemoveList(notKeyLeafPoint);
+                }
 
                 notKeyLeafPoint = GetNotConnectLeafPoints(pointMap, keyPoints, offset);
             }
 
-            // Removed points are cut from the neighbour lists only after pruning, so leaves in the
-            // loop above are found by neighbour count alone.
             foreach (var item in pointMap.Keys.ToList())
             {
                 pointMap[item].RemoveList(removedPoints);
