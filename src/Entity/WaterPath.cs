@@ -131,9 +131,9 @@ namespace WiringAlgo_2_0.Entity
                 return false;
             }
             Vector3 crossPoint = Geometric.GetCorssPointOfSegment(path.Points[0], path.Points[1], Points[0], Points[1]);
-            // A default Vector3 from GetCorssPointOfSegment counts as the crossing result, and
-            // paths that share an endpoint within 0.01 are excluded.
-            return crossPoint.Equals(default(Vector3)) && !IsConnectTo(path);
+            // A default Vector3 from GetCorssPointOfSegment means no crossing, and paths that
+            // share an endpoint within 0.01 are excluded.
+            return !crossPoint.Equals(default(Vector3)) && !IsConnectTo(path);
         }
 
         #endregion
