@@ -22,7 +22,7 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
         /// <param name="offset"></param>
         public static void ConnectWith<T>(this T thisPath, T path, float offset = 0.05f) where T : AlgoPath
         {
-            if (path == null || !thisPath.IsConnect<T>(path))
+            if (path == null || !thisPath.IsConnect<T>(path, offset))
             {
                 return;
             }
@@ -211,7 +211,7 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
                 // ends as one path.
                 while (toConnect != null)
                 {
-                    eachPath.ConnectWith(toConnect);
+                    eachPath.ConnectWith(toConnect, offset);
                     pathToTravesr.Remove(toConnect);
                     toConnect = eachPath.FindConnectPath(pathToTravesr, offset);
                 }
@@ -257,7 +257,7 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
                 //将目标管线合并到当前管线，将目标管线移除出元数据列表
                 while (toConnect != null)
                 {
-                    eachPath.ConnectWith(toConnect);
+                    eachPath.ConnectWith(toConnect, offset);
                     pathToTravesr.Remove(toConnect);
                     toConnect = eachPath.FindConnectPathForWaterPath(pathToTravesr, offset);
                 }
