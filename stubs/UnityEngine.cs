@@ -154,11 +154,6 @@ namespace UnityEngine
             Vector3 t = 2f * Vector3.Cross(axis, point);
             return point + rotation.w * t + Vector3.Cross(axis, t);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
-        }
     }
 
     public static class Mathf
@@ -235,10 +230,5 @@ namespace UnityEngine
         public static Color yellow => new Color(1f, 1f, 0f, 1f);
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 }
