@@ -147,8 +147,8 @@ namespace WiringAlgo_2_0.Utility.Extension
 
             //找到一个可以构成矩形的点
             var goodPoint = GetGoodPoint(pointConnectMap);
-            //初始时为default,结束后也会是这个值
-            while (!goodPoint.Equals(default(Vector3)))
+            //找不到时为default,但default也是原点这个真实的角点，所以按它在字典里是否还有两个连接来判断
+            while (pointConnectMap.ContainsKey(goodPoint) && pointConnectMap[goodPoint].Count == 2)
             {
                 List<Vector3> pointsInAreaRect = new List<Vector3>();
 
