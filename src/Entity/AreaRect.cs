@@ -347,6 +347,9 @@ namespace WiringAlgo_2_0.Entity {
                 rect.ConnectedRects[i].ConnectedRects.Remove(rect);
                 rect.ConnectedRects[i].ConnectedRects.AddNoDup(newRect);
             }
+            // rect is a neighbour of this rect, so the first loop already put newRect into rect's
+            // list, and the second loop then lists newRect as its own neighbour.
+            newRect.ConnectedRects.Remove(newRect);
             return newRect;
         }
 
