@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using WiringAlgo_2_0.Entity;
+using WiringAlgo_2_0.Utility.Extension;
+using WiringAlgo_2_0.Utility.UndirectedVHPGraph;
+using Xunit;
+
+namespace WiringAlgo_2_0.Tests
+{
+    /// <summary>
+    /// J8: rectangles of an area and a path through them. BreakAreaIntoRects reads only the area's
+    /// points, so a hand-made room is an Area with its points.
+    /// </summary>
+    public class AreaRectTests
+    {
+        /// <summary>
+        /// The living room of the example (x0..4, z0..4) with its north-east quarter walled off.
+        /// </summary>
+        private const string LRoom = "0,0,0;4,0,0;4,0,2;2,0,2;2,0,4;0,0,4";
+
+        [Fact]
+        public void PreparedRoomsStayWholeAndAnLShapedRoomIsCrossedThroughItsCorner()
+        {
+            var house = TestSetup.PreparedHouse();
+            Assert.Equal(new[] { "0..4,0..4" }, Spans(house.GetAreaById("A1").BreakAreaIntoRects()));
+            var bathroom = Assert.Single(house.GetAreaById("A2").BreakAreaIntoRects());
+            Assert.Equal("4..7,0..4", Span(bathroom));
+            Assert.Equal(4, bathroom.Edges.Count);
+            Assert.Empty(bathroom.ConnectedRects);
+
+            var rects = Break(LRoom);
+            Assert.Equal(new[] { "0..2,0..2", "0..2,2..4", "2..4,0..2" }, Spans(rects));
+            Assert.Equal(new[] { "2..4,0..2", "0..2,0..2", "0..2,2..4" }, PathOf(rects, "2..4,0..2", "0..2,2..4"));
+        }
+
+        [Fact]
+        public void AnLIsCutAtItsInnerCornerWhicheverCornerIsMissing()
+        {
+            // The south-west, south-east and north-west quarters missing; the north-east one is
+            // the job's room above. Each inner corner is cut toward other sides.
+            Assert.Equal(new[] { "0..2,2..4", "2..4,0..2", "2..4,2..4" }, Spans(Break("0,0,2;2,0,2;2,0,0;4,0,0;4,0,4;0,0,4")));
+            Assert.Equal(new[] { "0..2,0..2", "2..4,0..2", "2..4,2..4" }, Spans(Break("0,0,0;4,0,0;4,0,4;2,0,4;2,0,2;0,0,2")));
+            Assert.Equal(new[] { "0..2,0..2", "0..2,2..4", "2..4,2..4" }, Spans(Break("0,0,0;2,0,0;2,0,2;4,0,2;4,0,4;0,0,4")));
+        }
+
+        [Fact]
+        public void RectsThatDoNotLConnectAreJoinedThroughCutPoints()
+        {
+            // A U-shaped room: both arms reach the cut points on the east side.
+            var u = Break("0,0,0;8,0,0;8,0,8;0,0,8;0,0,6;6,0,6;6,0,2;0,0,2");
+            Assert.Equal(new[] { "0..6,0..2", "6..8,0..2", "6..8,2..6", "6..8,6..8", "0..6,6..8" }, PathOf(u, "0..6,0..2", "0..6,6..8"));
+
+            // A long staircase: no cut point reaches both ends, so the middle is found between
+            // the cut points nearest to each end. Its rects form one chain, so the path takes all.
+            var stairs = Break("0,0,0;3,0,0;3,0,2;6,0,2;6,0,4;9,0,4;9,0,6;7.5,0,6;7.5,0,5;4.5,0,5;4.5,0,3;1.5,0,3;1.5,0,1;0,0,1");
+            Assert.Equal(11, PathOf(stairs, "0..1.5,0..1", "7.5..9,5..6").Distinct().Count());
+        }
+
+        [Fact]
+        public void MergingTwoRectsKeepsTheOuterCornersAndTheOtherNeighbours()
+        {
+            var rects = Break(LRoom);
+            var corner = rects.Single(r => Span(r) == "0..2,0..2");
+            var north = rects.Single(r => Span(r) == "0..2,2..4");
+            var east = rects.Single(r => Span(r) == "2..4,0..2");
+
+            var merged = corner.MergeWith(east);
+
+            Assert.Equal("0..4,0..2", Span(merged));
+            Assert.Equal(4, merged.Points.Count);
+            Assert.Equal(4, merged.Edges.Count);
+            Assert.Equal(new[] { north }, merged.ConnectedRects);
+            Assert.Contains(merged, north.ConnectedRects);
+        }
+
+        private static List<AreaRect> Break(string points)
+        {
+            return new Area("L", AreaType.LivingArea, points.StringToVector3List(), 2.8f, 0f).BreakAreaIntoRects();
+        }
+
+        private static string Span(AreaRect rect)
+        {
+            return $"{rect.Points.Min(p => p.x)}..{rect.Points.Max(p => p.x)},{rect.Points.Min(p => p.z)}..{rect.Points.Max(p => p.z)}";
+        }
+
+        private static List<string> Spans(List<AreaRect> rects)
+        {
+            return rects.Select(Span).OrderBy(s => s).ToList();
+        }
+
+        /// <summary>
+        /// The path between the rects with the given spans, checked to share an edge at every step.
+        /// </summary>
+        private static List<string> PathOf(List<AreaRect> rects, string from, string to)
+        {
+            var nodes = rects.ToType<AreaRect, IUndirectedVHPGraphNode>();
+            var path = new UndirectedVHPGraph(nodes)
+                .GetPathFromTo(rects.Single(r => Span(r) == from), rects.Single(r => Span(r) == to))
+                .Cast<AreaRect>().ToList();
+            for (int i = 0; i + 1 < path.Count; i++)
+            {
+                Assert.Contains(path[i].Edges, e => e.OnSideRects.Contains(path[i + 1]));
+            }
+            Assert.Equal(from, Span(path[0]));
+            Assert.Equal(to, Span(path.Last()));
+            return path.Select(Span).ToList();
+        }
+    }
+}
