@@ -32,14 +32,15 @@ namespace WiringAlgo_2_0._MainProgram
             try
             {
                 string json = File.ReadAllText(inputPath);
-                if (!JsonMapper.ToObject(json).Keys.Contains(Strings.MainJsonDataKey.DataKey))
+                JsonData data = JsonMapper.ToObject(json);
+                if (!data.Keys.Contains(Strings.MainJsonDataKey.DataKey))
                 {
                     // A server export: converted by the templates shipped beside the program.
                     ImportHelper.Instance.SetHead(Path.Combine(AppContext.BaseDirectory, "J2JConvertConfigs") + "/");
-                    json = ImportHelper.Instance.InitDataContainerFromJson(json);
+                    data = JsonMapper.ToObject(ImportHelper.Instance.InitDataContainerFromJson(json));
                 }
                 ProgramInput input = new ProgramInput();
-                input.FromJson(json);
+                input.FromJsonData(data);
                 container.FromJsonData(input.DataContainerData);
                 Prepare(container);
             }
