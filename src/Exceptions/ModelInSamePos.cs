@@ -21,6 +21,7 @@ namespace WiringAlgo_2_0.Exceptions
         private static string GetGoodID(EntityBase[] allEntity)
         {
             JsonData jsonData = new JsonData();
+            jsonData.SetJsonType(JsonType.Array);
 
             foreach (EntityBase entityBase in allEntity)
             {

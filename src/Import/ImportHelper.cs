@@ -80,16 +80,15 @@ namespace WiringAlgo_2_0.Import
 
         JsonData SaveGet(JsonData data, string key)
         {
-            // The indexer on a missing key may throw before the null test is reached. In that case
-            // only an explicit JSON null value is mapped to an empty JsonData.
-            var res = data[key];
+            // A missing key and an explicit JSON null value are both mapped to the empty text.
+            var res = data.Keys.Contains(key) ? data[key] : null;
             if (res != null)
             {
                 return res;
             }
-            // An empty JsonData stands in for a missing value. Its ToString is not a number, so
-            // callers that convert the result to a number still throw on absent keys.
-            return new JsonData();
+            // An empty text stands in for a missing value. It is not a number, so callers that
+            // convert the result to a number still throw on absent keys.
+            return new JsonData("");
         }
 
         public string GetData(string oriJson)
@@ -118,8 +117,8 @@ namespace WiringAlgo_2_0.Import
             var oriData = JsonMapper.ToObject(oriJson);
 
             // Each list item is converted on its own with the same template, and the results are
-            // collected into one JSON array. A missing list gives an empty JsonData, so the result
-            // may not be "[]".
+            // collected into one JSON array. An empty list leaves retVal an empty JsonData, so the
+            // result may not be "[]"; a missing list gives the empty text, which cannot be iterated.
             foreach (JsonData i in SaveGet(oriData,"modelAreaList"))
             {
                 model.OriStructure = i.ToJson();

@@ -53,8 +53,9 @@ namespace WiringAlgo_2_0.Result
                 {
                     var waterData = data[WaterKey];
                     WaterResult = new WaterMainResult(new System.Collections.Generic.List<WaterPath>());
-                    // Skips parsing an empty value so the empty list from the line above is kept.
-                    if (!waterData.ToJson().IsEmptyOrNull())
+                    // Skips parsing an empty value (null, "" or {}) so the empty list from the line
+                    // above is kept.
+                    if (waterData != null && waterData.IsObject && waterData.Count > 0)
                     {
                         WaterResult.FromJsonData(waterData);
                     }
@@ -64,7 +65,7 @@ namespace WiringAlgo_2_0.Result
                 {
                     var eleData = data[EleKey];
                     EleResult = new EleMainResult(new System.Collections.Generic.List<ElePath>());
-                    if (!eleData.ToJson().IsEmptyOrNull())
+                    if (eleData != null && eleData.IsObject && eleData.Count > 0)
                     {
                         EleResult.FromJsonData(eleData);
                     }

@@ -44,6 +44,19 @@ namespace WiringAlgo_2_0.Tests
         }
 
         [Fact]
+        public void CleanPathLinksAVerticalRunFromBelowTheFloorUpward()
+        {
+            // From the supply down the wall past a tee at 0.1 to a pipe 0.2 under the floor.
+            Vector3 supply = V(6.88f, 0.3f, 1), tee = V(6.88f, 0.1f, 1), wallEnd = V(6.88f, 0.1f, 2.5f);
+            Vector3 under = V(6.88f, -0.2f, 1), underEnd = V(5.5f, -0.2f, 1);
+            var paths = new List<WaterPath> { Cold(supply, tee, wallEnd), Cold(tee, under, underEnd) };
+
+            var res = WaterPathAfterBurner.CleanPath(paths, new List<Vector3> { supply, wallEnd, underEnd }, TheType.ColdWaterPipe);
+
+            AssertSegments(res, supply, tee, tee, wallEnd, tee, under, under, underEnd);
+        }
+
+        [Fact]
         public void BurnPrunesDeadEndsThatReachNoKeyPointAndKeepsThoseThatDo()
         {
             var house = TestSetup.PreparedHouse();

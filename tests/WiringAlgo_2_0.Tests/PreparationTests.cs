@@ -75,6 +75,18 @@ namespace WiringAlgo_2_0.Tests
         }
 
         [Fact]
+        public void AnEntityOnConnectWallsThatListEachOtherGoesOnARealWall()
+        {
+            var house = TestSetup.PreparedHouse();
+            var socket = house.GetEndEntityById("S1");
+            socket.OnWallId = "C1";
+            house.ConnectWallIdMap = new Dictionary<string, List<string>> { { "C1", new List<string> { "W1", "C2" } }, { "C2", new List<string> { "C1", "W6" } } };
+
+            Assert.True(System.Threading.Tasks.Task.Run(() => house.UpdateEntityOnConnectWall()).Wait(10000), "the walls' lookup did not end");
+            Assert.Equal("W1", socket.OnWallId);
+        }
+
+        [Fact]
         public void WaterPointsAreCountedAndSplitIntoHotAndCold()
         {
             var house = TestSetup.PreparedHouse();

@@ -38,5 +38,18 @@ namespace WiringAlgo_2_0.Tests
             Assert.Equal(ele.LineTypes, readEle.LineTypes);
             Assert.Equal(water, Assert.Single(read.WaterResult.Paths));
         }
+
+        [Fact]
+        public void EmptyOrNullResultValuesReadAsEmptyResults()
+        {
+            foreach (var json in new[] { "{\"WaterResult\":{},\"EleResult\":null}", "{\"WaterResult\":null,\"EleResult\":\"\"}" })
+            {
+                var read = new AlgoResult();
+                read.FromJson(json);
+
+                Assert.Empty(read.WaterResult.Paths);
+                Assert.Empty(read.EleResult.ElePaths);
+            }
+        }
     }
 }

@@ -405,10 +405,9 @@ namespace WiringAlgo_2_0.AlgoMain.WaterAlgo
                     {
                         points.AppendNoDup(line.Points);
                     }
-                    // The distance is |a.y - b.y| from the origin, so the sort is by |y|; this
-                    // gives the height order only while all y values share one sign.
+                    // The signed height above the origin, so the points are sorted bottom to top.
                     points = points.SortByDistanceFromCloseToFar(Vector3.zero, (a, b) => {
-                        return Mathf.Abs(a.y - b.y);
+                        return a.y - b.y;
                     });
                     for (int i = 0; i < points.Count-1; i++)
                     {

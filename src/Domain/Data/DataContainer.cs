@@ -1333,7 +1333,7 @@ namespace WiringAlgo_2_0.Domain.Data
         private List<string> GetRelatedWallId(EndEntity entity)
         {
             string id = entity.OnWallId;
-            List<string> res = ConnectWallIdMap[id];
+            List<string> res = ConnectWallIdMap[id].DeepClone();
             List<string> round = res.FindBy(
                 a => ConnectWallIdMap.ContainsKey(a));
             //如果没有环形连接墙体就不会遍历到
@@ -1347,6 +1347,7 @@ namespace WiringAlgo_2_0.Domain.Data
                 res.AppendNoDup(moreRound);
                 round = moreRound.FindBy(
                     a => ConnectWallIdMap.ContainsKey(a));
+                round.RemoveList(processed);
             }
 
             res = res.RemoveBy(a => ConnectWallIdMap.ContainsKey(a));
