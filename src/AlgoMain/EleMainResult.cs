@@ -32,13 +32,13 @@ namespace WiringAlgo_2_0.AlgoMain
 
         /// <summary>
         /// Rebuilds the list from scratch and replaces ElePaths, so no earlier entries survive; an
-        /// empty array gives an empty list.
+        /// empty array, or the "" written for no paths, gives an empty list.
         /// </summary>
         public void FromJsonData(JsonData data)
         {
             JsonData pathsData = data["Path"];
             List<ElePath> paths = new List<ElePath>();
-            foreach (JsonData eleData in pathsData)
+            foreach (JsonData eleData in pathsData.ToObjectList(a => a))
             {
                 ElePath ele = new ElePath();
                 ele.FromJsonData(eleData);

@@ -223,12 +223,13 @@ namespace WiringAlgo_2_0.Entity
             int count = 0;
             foreach (var point in Points)
             {
-                // Counts points at wall height, 0.05 to 2.5. The result is true when at least one
-                // point lies outside that band, such as on the floor or ceiling.
+                // Counts points at wall height, 0.05 to 2.5. The result is true when at most one
+                // point lies outside that band: a path on the wall, or a drop from it to the floor
+                // or ceiling.
                 if (point.y >= .05f && point.y <= 2.5f)
                     count++;
             }
-            if (count <= Points.Count - 1)
+            if (count >= Points.Count - 1)
                 return true;
             else
                 return false;

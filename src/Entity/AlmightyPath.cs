@@ -42,10 +42,6 @@ namespace WiringAlgo_2_0.Entity
             return data;
         }
         public Dictionary<REnum, List<InsideEnum>> R_InsideMap = new Dictionary<REnum, List<InsideEnum>>();
-        /// <summary>
-        /// Several names share a value: 201 twice and 304 twice. On load each number maps back to a
-        /// single enum value, so paired names cannot be told apart after a round trip.
-        /// </summary>
         public enum REnum
         {
             UNK = 0,
@@ -58,12 +54,12 @@ namespace WiringAlgo_2_0.Entity
             ElePipe_25 = 103,
 
             WaterInPipe_9_5 = 201,
-            WaterInPipe_6_5 = 201,
+            WaterInPipe_6_5 = 202,
 
             WaterPipe_16 = 302,
             WaterPipe_20 = 303,
             WaterPipe_Out = 304,
-            WaterPipe_In = 304,
+            WaterPipe_In = 305,
         }
 
         public enum InsideEnum

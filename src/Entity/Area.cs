@@ -275,12 +275,10 @@ namespace WiringAlgo_2_0.Entity {
             if (IsPointInArea(toCheck))
                 return true;
             else {
-                // Tests the segments between consecutive points only; the edge from the last point
-                // back to the first is covered only when Points repeats its first point at the
-                // end.
-                for (int i = 0; i < Points.Count - 1; i++) {
+                // Tests every side, the one from the last point back to the first included.
+                for (int i = 0; i < Points.Count; i++) {
                     Vector3 begin = Points[i];
-                    Vector3 end = Points[i + 1];
+                    Vector3 end = Points[(i + 1) % Points.Count];
                     if (Geometric.IsPointAlmostOnSegment(begin, end, offset, toCheck)) {
                         return true;
                     }

@@ -172,7 +172,7 @@ namespace WiringAlgo_2_0.Entity {
         /// way.
         /// </summary>
         public bool IsEdgeOnUp(AreaRectEdge edge) {
-            if (Edges.Contains(edge) && Geometric.IsDirParallel(edge.Center - Center, Vector3.forward, 45f)) {
+            if (Edges.Contains(edge) && Geometric.IsDirSame(edge.Center - Center, Vector3.forward, 45f)) {
                 return true;
             }
             return false;
@@ -180,7 +180,7 @@ namespace WiringAlgo_2_0.Entity {
         
         
         public bool IsEdgeOnDown(AreaRectEdge edge) {
-            if (Edges.Contains(edge) && Geometric.IsDirParallel(edge.Center - Center, Vector3.back, 45f)) {
+            if (Edges.Contains(edge) && Geometric.IsDirSame(edge.Center - Center, Vector3.back, 45f)) {
                 return true;
             }
             return false;
@@ -188,14 +188,14 @@ namespace WiringAlgo_2_0.Entity {
         
         
         public bool IsEdgeOnLeft(AreaRectEdge edge) {
-            if (Edges.Contains(edge) && Geometric.IsDirParallel(edge.Center - Center, Vector3.left, 45f)) {
+            if (Edges.Contains(edge) && Geometric.IsDirSame(edge.Center - Center, Vector3.left, 45f)) {
                 return true;
             }
             return false;
         }
         
         public bool IsEdgeOnRight(AreaRectEdge edge) {
-            if (Edges.Contains(edge) && Geometric.IsDirParallel(edge.Center - Center, Vector3.right, 45f)) {
+            if (Edges.Contains(edge) && Geometric.IsDirSame(edge.Center - Center, Vector3.right, 45f)) {
                 return true;
             }
             return false;
@@ -474,8 +474,8 @@ namespace WiringAlgo_2_0.Entity {
                 for (int i = 0; i < Edges.Count; i++) {
                     if (Edges[i].IsSame(sameCount[0], sameCount[1], 0.01f)) {
                         Edges[i].OnSideRects = Edges[i].OnSideRects.SaveInit();
-                        Edges[i].OnSideRects.Add(this);
-                        Edges[i].OnSideRects.Add(toCheck);
+                        Edges[i].OnSideRects.AddNoDup(this);
+                        Edges[i].OnSideRects.AddNoDup(toCheck);
                         // Puts this rect's edge object into the other rect's list in place of its
                         // equal copy, so the two sides stop holding separate instances.
                         for (int j = 0; j < toCheck.Edges.Count; j++) {

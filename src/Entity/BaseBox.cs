@@ -495,7 +495,8 @@ namespace WiringAlgo_2_0.Entity
             }
 
             // True only when every device lies on the same side of the forward direction. Then the
-            // side facing away is listed after the down side and the near side is listed later.
+            // side facing away is listed after the down side (the up side when going top down) and
+            // the near side is listed later.
             // With devices on both sides, or an empty list, layers are used in height order
             // instead.
             bool entityOnOneSide = hasEntityOnLeft != hasEntityOnRight;
@@ -518,10 +519,10 @@ namespace WiringAlgo_2_0.Entity
                     {
                         considerPoint = new List<List<Vector3>>()
                     {
-                        new List<Vector3>(ConnectPoints[Index.BaseBoxDown].ToArray()),
+                        new List<Vector3>(ConnectPoints[Index.BaseBoxUp].ToArray()),
                         new List<Vector3>(ConnectPoints[Index.BaseBoxLeft].ToArray()),
                         new List<Vector3>(ConnectPoints[Index.BaseBoxRight].ToArray()),
-                        new List<Vector3>(ConnectPoints[Index.BaseBoxUp].ToArray()),
+                        new List<Vector3>(ConnectPoints[Index.BaseBoxDown].ToArray()),
                     };
                     }
                 }
@@ -541,10 +542,10 @@ namespace WiringAlgo_2_0.Entity
                     {
                         considerPoint = new List<List<Vector3>>()
                     {
-                        new List<Vector3>(ConnectPoints[Index.BaseBoxDown].ToArray()),
+                        new List<Vector3>(ConnectPoints[Index.BaseBoxUp].ToArray()),
                         new List<Vector3>(ConnectPoints[Index.BaseBoxRight].ToArray()),
                         new List<Vector3>(ConnectPoints[Index.BaseBoxLeft].ToArray()),
-                        new List<Vector3>(ConnectPoints[Index.BaseBoxUp].ToArray()),
+                        new List<Vector3>(ConnectPoints[Index.BaseBoxDown].ToArray()),
                     };
                     }
                 }

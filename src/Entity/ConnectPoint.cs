@@ -165,8 +165,7 @@ namespace WiringAlgo_2_0.Entity
         public AreaRectEdge GetClosedEdgeFromTemp(float offset)
         {
             AreaRectEdge closestEdge;
-            // When there are no temp edges, a miss here still falls through to the FindBy below.
-            // That call then runs on an empty or null list.
+            // When there are no temp edges, a miss here goes on to the area-wide search.
             if (_tempEdges.IsEmptyOrNull())
             {
                 closestEdge = InRect.Edges.FindClosestPoint(this, (edge, p) => Geometric.GetHoverDis(edge.PointA, edge.PointB, p.PointPosition));
@@ -174,6 +173,7 @@ namespace WiringAlgo_2_0.Entity
                 {
                     return closestEdge;
                 }
+                return GetEdge(offset);
             }
 
             var tempEdges = _tempEdges.FindBy(a =>
@@ -370,15 +370,15 @@ namespace WiringAlgo_2_0.Entity
         /// <summary>
         /// Unregisters the point from its current edge and rect before changing position. It then
         /// re-registers on the edge found at the new position. OnEdge is recomputed on each access,
-        /// so the order matters: removal must run while the position still resolves to the old
-        /// edge.
+        /// so the old edge is taken once, while the point is still registered on it.
         /// </summary>
         public void MoveConnectPointTo(Vector3 point, AreaRect rect)
         {
-            OnEdge.OnEdgePoints?.Remove(this);
-            OnEdge.EdgeHoverPoint?.Remove(this);
+            var oldEdge = OnEdge;
+            oldEdge.OnEdgePoints?.Remove(this);
+            oldEdge.EdgeHoverPoint?.Remove(this);
             InRect.InRectConPoints.Remove(this);
-            OnEdge.UpdateHoverPoint();
+            oldEdge.UpdateHoverPoint();
             
             PointPosition = point;
             InRect = rect;

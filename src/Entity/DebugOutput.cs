@@ -60,14 +60,13 @@ namespace WiringAlgo_2_0.Entity
         {
             if (_instance == null)
             {
-                _instance = new DebugOutput(points.ToList(), color, name, DebugType.Line, true);
+                _instance = new DebugOutput(points.Select(p => p + Vector3.up * upOffset).ToList(), color, name, DebugType.Line, true);
                 return;
             }
 
             _instance.Point = points.ToList();
             // The offset is added to the copied list, so the caller's array keeps its original
-            // values. On the first call the offset is skipped, because the method returns right
-            // after construction.
+            // values.
             for (int i = 0; i < _instance.Point.Count; i++)
             {
                 _instance.Point[i] += Vector3.up * upOffset;
@@ -97,7 +96,7 @@ namespace WiringAlgo_2_0.Entity
         {
             if (_instance == null)
             {
-                _instance = new DebugOutput(points.ToList(), color, name, DebugType.Point, true);
+                _instance = new DebugOutput(points.Select(p => p + Vector3.up * upOffset).ToList(), color, name, DebugType.Point, true);
                 return;
             }
 

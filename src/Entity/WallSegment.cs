@@ -69,6 +69,7 @@ namespace WiringAlgo_2_0.Entity
         private void InitPointsOnEnttiy_Double(Area forceArea, int forceCount, Area weakArea, int weakCount,
             EntityBase befForceEntity, EntityBase befWeakEntity)
         {
+            if (befForceEntity == null || befWeakEntity == null) { throw new FatalError("[WallSeg][DoublePointIniter]Cant find connector for Before Area!"); }
             var forceBefPoint = befForceEntity.SimplePosition;
             var weakBefPoint = befWeakEntity.SimplePosition;
 
@@ -162,9 +163,9 @@ namespace WiringAlgo_2_0.Entity
             // PointsOnEntity.Add below.
             TypeUseLeft.Add(type, isStart);
             var start = (isStart ? WallStartPoint : WallEndPoint);
-            // The direction points from the far end toward the near end, so the points continue
-            // past the chosen end, away from the wall body.
-            var safeDir = (isStart ? (WallStartPoint - WallEndPoint) : (WallEndPoint - WallStartPoint)).normalized;
+            // The minus sign turns the outward end-direction back toward the wall's middle, so the
+            // points step inward from the chosen end, as in the two-type layout.
+            var safeDir = -(isStart ? (WallStartPoint - WallEndPoint) : (WallEndPoint - WallStartPoint)).normalized;
             start += safeDir * EngineeringConstant.WallPipeGoThroughSideSafeOffset;
             var pipeOffset = EngineeringConstant.EleElvPipeOffset + EngineeringConstant.EleElvPipeR;
             var points = PointSequenceUtility.GeneratePointsToward(start, safeDir, pipeOffset, count);
@@ -214,7 +215,7 @@ namespace WiringAlgo_2_0.Entity
         internal static readonly string expMap = "ExpMap";
         internal static readonly string isConnectWall = "IsConnectWall";
         internal static readonly string connectWallIdsStr = "ConnectWallIds";
-        internal static readonly string wallStyleKey = "WallType";
+        internal static readonly string wallStyleKey = "WallStyle";
 
         /// <summary>
         /// As assembled, this reads (1.01 - NormalWallLength) * 0.1 + WallHaveCold + WallHaveHot +
@@ -571,7 +572,8 @@ namespace WiringAlgo_2_0.Entity
             JsonData onWallRightEndEntitiesData = data[onWallRightEndEntitiesIds];
             JsonData onWallLeftEndEntitiesData = data[onWallLeftEndEntitiesIds];
             JsonData expMapData = data[expMap];
-            string wallStyleStr = data[wallStyleKey].ToString();
+            // An input without its own style key gives the style in the wall type key.
+            string wallStyleStr = (data.Keys.Contains(wallStyleKey) ? data[wallStyleKey] : data[typeKey]).ToString();
 
             // These keys are optional. When a key is absent, the current field value is kept. All
             // the other keys are read unconditionally and throw if missing.

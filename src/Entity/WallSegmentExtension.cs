@@ -42,6 +42,8 @@ namespace WiringAlgo_2_0.Entity
                     || wall.OnWallLeftEndEntities.HaveType<HotWaterSupplyer, EndEntity>()
                     || wall.OnWallRightEndEntities.HaveType<HotWaterConsumer, EndEntity>()
                     || wall.OnWallRightEndEntities.HaveType<HotWaterSupplyer, EndEntity>()
+                    || wall.OnWallLeftEndEntities.HaveType<CycWaterConsumer, EndEntity>()
+                    || wall.OnWallLeftEndEntities.HaveType<CycWaterSupplyer, EndEntity>()
                     || wall.OnWallRightEndEntities.HaveType<CycWaterConsumer, EndEntity>()
                     || wall.OnWallRightEndEntities.HaveType<CycWaterSupplyer, EndEntity>();
             }

@@ -177,9 +177,8 @@ namespace WiringAlgo_2_0.Entity
             {
                 return new List<Vector3>();
             }
-            // The tolerance is a fixed one unit over half the wall thickness and ignores pipe
-            // type. For example, a thickness of 24 gives a tolerance of 13.
-            float dis = wallSeg.Thickness * 0.5f +1;
+            // Half the wall thickness and the pipe's distance from the wall, as in IsWallOnThisPath.
+            float dis = wallSeg.Thickness * 0.5f + DistanceOffset.GetWaterPop(PathType);
             /*
              * 0. B点中线在水管线上
              */

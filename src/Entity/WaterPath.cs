@@ -68,10 +68,9 @@ namespace WiringAlgo_2_0.Entity
 
         public override bool Equals(object obj)
         {
-            // The direct cast throws on an object of another type instead of returning false.
-            // Equals is overridden without GetHashCode, so paths that are equal may still hash
-            // differently.
-            WaterPath path = (WaterPath)obj;
+            // An object of another type gives false. Equals is overridden without GetHashCode, so
+            // paths that are equal may still hash differently.
+            WaterPath path = obj as WaterPath;
             if(path==null)
             {
                 return false;
@@ -169,8 +168,8 @@ namespace WiringAlgo_2_0.Entity
         #region 扩展重写
         public override string ToString()
         {
-            // This assumes at least two points and throws on a shorter path.
-            return Points[0] + " - " + Points[1];
+            // The first two points; a shorter path shows the points it has.
+            return string.Join(" - ", Points.Take(2));
         }
 
         public float Length()

@@ -580,8 +580,7 @@ namespace WiringAlgo_2_0.Import
 
         public string GetType(string oriJson)
         {
-            var data = JsonMapper.ToObject(oriJson);
-            var areaTypee = SaveGet(data,"areaType").ToString();
+            var areaTypee = GetWhatArea(oriJson);
 
             // Returns "1" for either living-area code and "0" otherwise.
             return (IsAreaLiving(Convert.ToInt32(areaTypee)) ? 1 : 0).ToString();
@@ -694,6 +693,16 @@ namespace WiringAlgo_2_0.Import
             var v3InMMJson = SaveGet(data,"modelPosition").ToString();
             var v3InM = V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
             return v3InM;
+        }
+
+        /// <summary>
+        /// The model position is the bottom of the opening; its centre lies half the height above.
+        /// </summary>
+        public string GetCenter(string oriJson)
+        {
+            var center = GetPostition(oriJson).StringToVector3();
+            center.y += Convert.ToSingle(GetModelHeight(oriJson)) * 0.5f;
+            return center.Vector3ToString();
         }
 
         public string GetOnWall(string oriJson)

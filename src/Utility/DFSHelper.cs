@@ -261,6 +261,7 @@ namespace WiringAlgo_2_0.Utility {
                         for (int j = 0; j < curRect.Count; j++) {
                             if (curRect[j].IsOnEdge(allPointsInSys[i])) {
                                 curRect.RemoveAt(j);
+                                j--;
                             }
                         }
                     }
@@ -283,7 +284,7 @@ namespace WiringAlgo_2_0.Utility {
         public static int CountUnicomComponent(List<Edge> edges) {
             Dictionary<Vector3, List<Vector3>> connector = edges.GetConnector();
 
-            List<Vector3> restOfPoints = GetAllPointsInSystem(edges);
+            List<Vector3> restOfPoints = GetAllNonDupPointsInSystem(edges);
 
             int composCount = 0;
 

@@ -167,13 +167,13 @@ namespace WiringAlgo_2_0.Utility {
         /// <returns></returns>
         public static List<T> SortByDistanceFromCloseToFar<T>(this List<T> toSort, T checkP, Delegates.GetDistanceBetween<T, T> calc) where T : class {
             if (toSort == null || toSort.Count < 2) {
-                return toSort;
+                return toSort?.ToList();
             }
             else {
                 Dictionary<T, float> Mapper = new Dictionary<T, float>();
 
                 for (int i = 0; i < toSort.Count; i++) {
-                    Mapper.Add(toSort[i], calc.Invoke(checkP, toSort[i]));
+                    Mapper.TrickyAdd(toSort[i], calc.Invoke(checkP, toSort[i]), true);
                 }
 
                 return Mapper.OrderBy(a => a.Value).ToDictionary(a => a.Key, a => a.Value).Keys.ToList();
@@ -191,7 +191,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <returns></returns>
         public static List<T> SortByDistanceFromCloseToFar<T>(this List<T> toSort, Vector3 checkP, Delegates.GetDistanceBetween<T, Vector3> calc) {
             if (toSort == null || toSort.Count < 2) {
-                return toSort;
+                return toSort?.ToList();
             }
             else {
                 Dictionary<T, float> Mapper = new Dictionary<T, float>();

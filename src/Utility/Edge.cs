@@ -62,7 +62,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="offset">误差允许范围，使得本方法支持近似</param>
         /// <returns></returns>
         public bool IsOnEdge(Vector3 p, float offset = 0.02f) {
-            return UnityGeometryHelper.Geometric.AlmostOnLine(StartPoint, EndPoint, offset, p);
+            return UnityGeometryHelper.Geometric.IsPointAlmostOnSegment(StartPoint, EndPoint, offset, p);
         }
         /// <summary>
         /// 将一个边段拆分成两个，使得给定点为这两个边段的连接点

@@ -75,7 +75,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <returns></returns>
         static Vector3 GetOtherPointOfWall(WallSegment wallToGet, Vector3 thisP) {
             Vector3 otherOne = wallToGet.WallStartPoint;
-            if (thisP.XZDistance(wallToGet.WallStartPoint) > thisP.XZDistance(wallToGet.WallEndPoint)) {
+            if (thisP.XZDistance(wallToGet.WallStartPoint) < thisP.XZDistance(wallToGet.WallEndPoint)) {
                 otherOne = wallToGet.WallEndPoint;
             }
             return otherOne;

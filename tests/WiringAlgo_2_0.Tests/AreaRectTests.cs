@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.Utility.Extension;
 using WiringAlgo_2_0.Utility.UndirectedVHPGraph;
@@ -71,6 +72,27 @@ namespace WiringAlgo_2_0.Tests
             Assert.Equal(4, merged.Edges.Count);
             Assert.Equal(new[] { north }, merged.ConnectedRects);
             Assert.Contains(merged, north.ConnectedRects);
+        }
+
+        [Fact]
+        public void EdgesKnowTheirSideAndAPointFarFromTheEdgesUsesTheEdgeItIsOn()
+        {
+            var room = new Area("L", AreaType.LivingArea, LRoom.StringToVector3List(), 2.8f, 0f);
+            room.ThisAreaRects = room.BreakAreaIntoRects();
+            var corner = room.ThisAreaRects.Single(r => Span(r) == "0..2,0..2");
+            var south = corner.Edges.Single(e => e.Center.z == 0f);
+            var north = corner.Edges.Single(e => e.Center.z == 2f);
+            Assert.True(corner.IsEdgeOnDown(south));
+            Assert.False(corner.IsEdgeOnUp(south));
+
+            // Registered on the south edge from the middle of the rect, 1 from every edge.
+            var point = new ConnectPoint(new Vector3(1f, 0f, 1f), null, null, ConnectPointType.FORCEELE, room, 0) { InRect = corner };
+            south.OnEdgePoints.Add(point);
+            corner.InRectConPoints.Add(point);
+            Assert.Same(south, point.GetOnEdge(false));
+            point.MoveConnectPointTo(new Vector3(1f, 0f, 1.9f), corner);
+            Assert.DoesNotContain(point, south.OnEdgePoints);
+            Assert.Contains(point, north.OnEdgePoints);
         }
 
         private static List<AreaRect> Break(string points)

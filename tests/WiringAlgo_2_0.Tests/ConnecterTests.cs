@@ -62,6 +62,32 @@ namespace WiringAlgo_2_0.Tests
         }
 
         [Fact]
+        public void AWallCrossedByOneKindOfPipeTakesItInsideItsEnd()
+        {
+            var house = TestSetup.PreparedHouse();
+            var bathroom = house.GetAreaById("A2");
+            var partition = house.GetWallById("W7");
+            house.GetAreaById("A1").CloseConnecter = new Dictionary<TheType, EntityBase> { { TheType.ForceElePipe, house.ForceBox } };
+
+            partition.InitPointsOnEntity(bathroom, 2, bathroom, 0);
+
+            AssertPoints(new[] { 3.95f, 3.92f }, partition.PointsOnEntity[TheType.ForceElePipe]);
+        }
+
+        [Fact]
+        public void ABoxHandsOutItsTopPointsFirstWhenGoingTopDown()
+        {
+            var house = TestSetup.PreparedHouse();
+            var socket = (BaseBox)house.GetEndEntityById("S2");
+            var devices = new List<EntityBase> { house.GetEndEntityById("S1") };
+            var top = socket.ConnectPoints[Index.BaseBoxUp];
+            var bottom = socket.ConnectPoints[Index.BaseBoxDown];
+
+            Assert.Equal(bottom.OrderBy(p => p.z), socket.GetButtonToTop(devices, bottom.Count, true).OrderBy(p => p.z));
+            Assert.Equal(top.OrderBy(p => p.z), socket.GetButtonToTop(devices, top.Count, false).OrderBy(p => p.z));
+        }
+
+        [Fact]
         public void DoorsAndWindowsBlockOnlyRunsThroughThem()
         {
             var house = TestSetup.PreparedHouse();

@@ -20,6 +20,8 @@ namespace WiringAlgo_2_0.Tests
             input.FromJson(File.ReadAllText(TestSetup.ExamplePath("house.json")));
             var first = new DataContainer();
             first.FromJsonData(input.DataContainerData);
+            first.GetWallById("W1").Type = WallType.Bearing;
+            first.GetWallById("W1").WallStyle = WallSegment.WallStyleEnum.Light;
             var saved = first.ToJsonData().ToJson();
 
             var second = new DataContainer();
@@ -35,6 +37,8 @@ namespace WiringAlgo_2_0.Tests
             Assert.Equal(32, ((ColdWaterSupplyer)second.GetEndEntityById("CS")).PipeR);
             Assert.Equal(new[] { "L1", null, null, null }, ((BaseBox)second.GetEndEntityById("SW1")).ControlLightGroupId);
             Assert.True(second.GetWallById("C1").IsConnectWall);
+            Assert.Equal(WallType.Bearing, second.GetWallById("W1").Type);
+            Assert.Equal(WallSegment.WallStyleEnum.Light, second.GetWallById("W1").WallStyle);
             Assert.Equal(4, second.GetAreaById("A2").Points.Count);
         }
     }

@@ -5,6 +5,7 @@ using WiringAlgo_2_0.AlgoMain.WaterAlgo;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Domain.Data;
 using WiringAlgo_2_0.Entity;
+using WiringAlgo_2_0.Utility;
 using WiringAlgo_2_0.Utility.Extension;
 using WiringAlgo_2_0.Utility.PathCleaner;
 using Xunit;
@@ -102,6 +103,18 @@ namespace WiringAlgo_2_0.Tests
             Assert.False(pipe.IsCrossOnXZPlane(Cold(V(5.5f, 0, 1), V(5.5f, 0.5f, 1))));
         }
 
+        [Fact]
+        public void GroupingFollowsChainsAndSortingKeepsRepeatedItems()
+        {
+            var groups = new List<string> { "a1", "c3", "b2", "x9" }.DividedToGroup((a, b) => System.Math.Abs(a[1] - b[1]) == 1);
+            var first = new List<string> { "a", "b" };
+            var sorted = new List<string> { "bb", "a", "bb" }.SortByDistanceFromCloseToFar("", (a, b) => b.Length);
+
+            Assert.Equal(new[] { new[] { "a1", "b2", "c3" }, new[] { "x9" } }, groups.Select(g => g.OrderBy(s => s).ToArray()));
+            Assert.True(first.IsListSeqSame(new List<string> { "A", "B" }, (a, b) => a.ToUpper() == b.ToUpper()));
+            Assert.Equal(new[] { "a", "bb" }, sorted);
+        }
+
         #endregion
 
         #region J13 electric paths
@@ -158,6 +171,25 @@ namespace WiringAlgo_2_0.Tests
             new List<ElePath> { cable }.CleanForVertPoint();
 
             Assert.Equal(new[] { s1, V(2, 0, 0.12f), V(3.94f, 0, 0.12f), V(3.94f, 0, 1), s2 }, cable.Points);
+        }
+
+        [Fact]
+        public void ACableUpToASocketAndBackDownTheSameRiserKeepsTheSocket()
+        {
+            Vector3 socket = V(2, 0.3f, 0.12f), riserFoot = V(2, 0, 0.12f);
+            var paths = new List<ElePath> { Ele(1, V(1, 0, 0.12f), riserFoot, socket), Ele(1, socket, riserFoot, V(3.94f, 0, 0.12f)) };
+
+            var res = paths.MergeConnectedPaths(0.01f).CleanForVertPoint();
+
+            Assert.Equal(new[] { V(1, 0, 0.12f), riserFoot, socket, riserFoot, V(3.94f, 0, 0.12f) }, Assert.Single(res).Points);
+        }
+
+        [Fact]
+        public void CablesOnTheWallOrDroppingFromItAreToldFromFloorCables()
+        {
+            Assert.True(Ele(1, V(2, 0.3f, 0.12f), V(2, 1.3f, 0.12f), V(3, 1.3f, 0.12f)).IsOnWallOrIsVert());
+            Assert.True(Ele(1, V(2, 0.3f, 0.12f), V(2, 0, 0.12f)).IsOnWallOrIsVert());
+            Assert.False(Ele(1, V(1, 0, 3), V(2, 0, 3), V(2, 0, 0.12f)).IsOnWallOrIsVert());
         }
 
         #endregion

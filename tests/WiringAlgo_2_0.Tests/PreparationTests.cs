@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using WiringAlgo_2_0.Domain;
@@ -35,6 +36,9 @@ namespace WiringAlgo_2_0.Tests
             Assert.Equal("A2", house.GetAreaPointIn(new Vector3(5f, 0f, 1f)).Id);
             Assert.Equal("A1", house.GetAreaPointIn(new Vector3(1f, 0f, 1f)).Id);
             Assert.Null(house.GetAreaPointIn(new Vector3(9f, 0f, 9f)));
+            // Just outside the south side and the closing west side of the living room.
+            Assert.Equal("A1", house.GetAreaPointIn(new Vector3(1f, 0f, -0.02f)).Id);
+            Assert.Equal("A1", house.GetAreaPointIn(new Vector3(-0.02f, 0f, 1f)).Id);
             Assert.Equal(new[] { "W2", "W5" }, house.GetWallsById(new List<string> { "W5", "W2" }).GetIds());
         }
 
@@ -72,6 +76,38 @@ namespace WiringAlgo_2_0.Tests
 
             Assert.Equal(new Vector3(4f, 0f, -0.1f), joint.WallEndPoint);
             Assert.Equal("A1", joint.OnWallRightAreaId);
+        }
+
+        [Fact]
+        public void AJointAtTheOriginJoinsItsWalls()
+        {
+            // The living room's south-west corner becomes a joint: W1 and W6 stop 0.2 short of it.
+            var json = File.ReadAllText(TestSetup.ExamplePath("house.json"))
+                .Replace("\"0,0,0\", \"WallEndPoint\": \"3.8,0,0\"", "\"0.2,0,0\", \"WallEndPoint\": \"3.8,0,0\"")
+                .Replace("\"WallEndPoint\": \"0,0,0\"", "\"WallEndPoint\": \"0,0,0.2\"")
+                .Replace("\"ConnectWallIds\": [\"W1\", \"W2\", \"W7\"]", "\"ConnectWallIds\": [\"W1\", \"W2\", \"W7\"] }, { \"Id\": \"C2\", \"EntityName\": \"Corner\", \"WallType\": 0, "
+                    + "\"WallStartPoint\": \"0,0,0.2\", \"WallEndPoint\": \"0.2,0,0\", \"Thickness\": 0.24, \"MaxTranslotInM\": 0, \"WallBtnPoints\": \"\", \"WallAtStartIds\": \"\", \"WallAtEndIds\": \"\", "
+                    + "\"InAreaId\": \"\", \"LeftAreaId\": \"\", \"RightAreaId\": \"\", \"OnWallStructureIds\": \"\", \"OnWallLeftEndEntitiesIds\": \"\", \"OnWallRightEndEntitiesIds\": \"\", "
+                    + "\"ExpMap\": \"\", \"IsConnectWall\": true, \"ConnectWallIds\": [\"W1\", \"W6\"]");
+            var path = Path.Combine(Path.GetTempPath(), "origin-joint-house.json");
+            File.WriteAllText(path, json);
+
+            Assert.False(TestSetup.Run(path).ErrorJsonData.IsArray);
+            Assert.Equal(Vector3.zero, DataContainer.Instance.GetWallById("W1").WallStartPoint);
+            Assert.Equal(Vector3.zero, DataContainer.Instance.GetWallById("W6").WallEndPoint);
+        }
+
+        [Fact]
+        public void ASocketOnAJointsFaceGoesOnTheWallItStandsBefore()
+        {
+            var house = TestSetup.PreparedHouse();
+            var socket = house.GetEndEntityById("S1");
+            socket.Position = new Vector3(4.12f, 0.3f, 0.12f);
+            socket.OnWallId = "C1";
+
+            house.UpdateEntityOnConnectWall();
+
+            Assert.Equal("W2", socket.OnWallId);
         }
 
         [Fact]
@@ -123,6 +159,23 @@ namespace WiringAlgo_2_0.Tests
             Assert.Contains(weakBoxSocket, house.GetWallById("W5").OnWallLeftEndEntities);
             Assert.Equal(new[] { BaseBox.EleType.ForceWallSocket }, weakBoxSocket.ThisType);
             Assert.Equal(2, weakBoxSocket.ConnectPoints[1].Count);
+        }
+
+        [Fact]
+        public void EveryBoxOfACustomLoopCountsAsOnIt()
+        {
+            var house = TestSetup.PreparedHouse();
+            var first = (BaseBox)house.GetEndEntityById("S1");
+            var second = (BaseBox)house.GetEndEntityById("S2");
+            first.CustomLoopId = second.CustomLoopId = 7;
+            first.CustomLoopIndex = 1;
+            second.CustomLoopIndex = 2;
+
+            house.UpdateCustomGroupIndex();
+
+            Assert.True(new ConnectPoint(first, ConnectPointType.FORCEELE).IsCustomLoopPoint());
+            Assert.True(new ConnectPoint(second, ConnectPointType.FORCEELE).IsCustomLoopPoint());
+            Assert.True(first.CustomLoopIndex < second.CustomLoopIndex);
         }
     }
 }

@@ -40,9 +40,32 @@ namespace WiringAlgo_2_0.Tests
         }
 
         [Fact]
+        public void AlmightyPathKeepsEachPipeKindApart()
+        {
+            var written = new AlmightyPath
+            {
+                Points = new List<Vector3> { new Vector3(1f, 0f, 1f), new Vector3(1f, 0f, 3.5f) },
+                OutPipeType = AlmightyPath.OutPipeEnum.Water,
+                R_InsideMap = new Dictionary<AlmightyPath.REnum, List<AlmightyPath.InsideEnum>>
+                {
+                    { AlmightyPath.REnum.WaterInPipe_9_5, new List<AlmightyPath.InsideEnum> { AlmightyPath.InsideEnum.Air } },
+                    { AlmightyPath.REnum.WaterInPipe_6_5, new List<AlmightyPath.InsideEnum> { AlmightyPath.InsideEnum.Zero } },
+                    { AlmightyPath.REnum.WaterPipe_Out, new List<AlmightyPath.InsideEnum> { AlmightyPath.InsideEnum.Fire } },
+                    { AlmightyPath.REnum.WaterPipe_In, new List<AlmightyPath.InsideEnum> { AlmightyPath.InsideEnum.Ground } },
+                },
+            };
+
+            var read = new AlmightyPath();
+            read.FromJson(written.ToJsonData().ToJson());
+
+            Assert.Equal(written.R_InsideMap, read.R_InsideMap);
+        }
+
+        [Fact]
         public void EmptyOrNullResultValuesReadAsEmptyResults()
         {
-            foreach (var json in new[] { "{\"WaterResult\":{},\"EleResult\":null}", "{\"WaterResult\":null,\"EleResult\":\"\"}" })
+            var noPaths = new AlgoResult { EleResult = new EleMainResult(new List<ElePath>()), WaterResult = new WaterMainResult(new List<WaterPath>()) };
+            foreach (var json in new[] { "{\"WaterResult\":{},\"EleResult\":null}", "{\"WaterResult\":null,\"EleResult\":\"\"}", noPaths.ToJsonData().ToJson() })
             {
                 var read = new AlgoResult();
                 read.FromJson(json);

@@ -74,7 +74,7 @@ namespace WiringAlgo_2_0.Tests
             var lines = new List<string>();
             lines.AddRange(house.AllAreas.Select(a => $"{a.Id} {a.Type} {a.WhatArea} {string.Join(";", a.Points.Select(mm))} {ids(a.WallSegmentsAroundIds)} {a.TileYHeight}"));
             lines.AddRange(house.AllSegments.Select(w => $"{w.Id} {mm(w.WallStartPoint)} {mm(w.WallEndPoint)} {w.Thickness} {w.OnWallLeftAreaId} {w.OnWallRightAreaId} {w.IsConnectWall} {ids(w.OnWallLeftEndEntitiesId)} {ids(w.OnWallRightEndEntitiesId)}"));
-            lines.AddRange(house.AllStructureEntities.OfType<Door>().Select(d => $"{d.Id} {mm(d.Position)} {d.OnWallId} {d.DoorWidth} {d.DoorHeight}"));
+            lines.AddRange(house.AllStructureEntities.OfType<Door>().Select(d => $"{d.Id} {mm(d.Position)} {mm(d.Center)} {d.OnWallId} {d.DoorWidth} {d.DoorHeight}"));
             lines.AddRange(house.AllEndEntities.Select(e => $"{e.GetType().Name} {e.Id} {mm(e.Position)} {e.OnWallId} {e.InAreaId} {mm(e.ForwardDir)} {mm(e.DownDir)} "
                 + (e is BaseBox box ? $"{string.Join(",", box.ThisType)} {box.Power} {box.ModelWidth} {box.LightGroupId ?? ""} {ids(box.ControlLightGroupId)} {ids(box.SwitchGroupId)}" : "")
                 + (e is WaterEntityBase water ? mm(water.PipeInterfacePoint) : "")

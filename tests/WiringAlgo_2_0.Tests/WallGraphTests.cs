@@ -119,6 +119,39 @@ namespace WiringAlgo_2_0.Tests
         }
 
         [Fact]
+        public void WallsThatFormNoChainAreRefusedInsteadOfSortedForever()
+        {
+            var house = TestSetup.PreparedHouse();
+
+            Assert.Equal(new[] { "W1", "W2", "W3" }, Walls(house, "W1", "W2", "W3").SortToSequence().GetIds());
+            var sorting = System.Threading.Tasks.Task.Run(() => Walls(house, "W1", "W2", "W4").SortToSequence());
+            Assert.True(((System.IAsyncResult)sorting).AsyncWaitHandle.WaitOne(10000), "the sort did not end");
+            Assert.IsType<FatalError>(sorting.Exception.InnerException);
+        }
+
+        [Fact]
+        public void EdgesCountTheirPartsAndFindARingWithATail()
+        {
+            Vector3 a = new Vector3(0f, 0f, 0f), b = new Vector3(2f, 0f, 0f), c = new Vector3(2f, 0f, 2f), d = new Vector3(0f, 0f, 2f);
+            var ring = new List<Edge> { new Edge(a, b), new Edge(b, c), new Edge(c, d), new Edge(d, a) };
+
+            Assert.Equal(1, DFSHelper.CountUnicomComponent(new List<Edge> { new Edge(a, b), new Edge(b, c) }));
+            Assert.Equal(2, DFSHelper.CountUnicomComponent(new List<Edge> { new Edge(a, b), new Edge(c, d) }));
+            Assert.True(DFSHelper.HasLoop(ring.Concat(new[] { new Edge(b, new Vector3(3f, 0f, 0f)) }).ToList()));
+            Assert.False(DFSHelper.HasLoop(ring.Take(3).ToList()));
+        }
+
+        [Fact]
+        public void LayersStartAtTheHead()
+        {
+            var graph = new Dictionary<string, List<string>> { { "a", new List<string> { "b" } }, { "b", new List<string> { "a", "c" } }, { "c", new List<string> { "b" } } };
+
+            var layers = graph.GetConnectLayer("a");
+
+            Assert.Equal(new[] { new[] { "a" }, new[] { "b" }, new[] { "c" } }, layers.Select(l => l.ToArray()));
+        }
+
+        [Fact]
         public void PathFollowsTheGivenDistancesAndFailsBetweenApartWalls()
         {
             var house = TestSetup.PreparedHouse();

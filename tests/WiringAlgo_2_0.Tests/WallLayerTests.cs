@@ -4,6 +4,7 @@ using UnityEngine;
 using WiringAlgo_2_0.AlgoMain.GeneralAlgo;
 using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Entity;
+using WiringAlgo_2_0.Entity.WaterEntity;
 using WiringAlgo_2_0.Utility.Extension;
 using Xunit;
 
@@ -47,6 +48,8 @@ namespace WiringAlgo_2_0.Tests
 
             Assert.True(eastWall.WallHasCold() && eastWall.WallHasHot());
             Assert.False(house.GetWallById("W1").WallHasCold() || house.GetWallById("W1").WallHasHot());
+            house.GetWallById("W6").OnWallLeftEndEntities.Add(new CycWaterConsumer());
+            Assert.True(house.GetWallById("W6").WallHasHot());
             Assert.Equal(2f, eastWall.WallColdCount());
             Assert.Equal(1f, eastWall.WallLeftHotCount(house.AllEndEntities));
             Assert.Equal(0f, eastWall.WallRightColdCount(house.AllEndEntities));
@@ -55,6 +58,15 @@ namespace WiringAlgo_2_0.Tests
             Assert.True(partition.ConnectWallHasHot());
             Assert.True(partition.SideAreaType());
             Assert.False(eastWall.SideAreaType());
+        }
+
+        [Fact]
+        public void AWaterPipeBelongsToTheWallItRunsAlongNotToOneAMetreOff()
+        {
+            var southWall = TestSetup.PreparedHouse().GetWallById("W2");
+
+            Assert.True(new WallWaterPath(new List<Vector3> { new Vector3(5f, 0f, 0.2f), new Vector3(6.5f, 0f, 0.2f) }, TheType.ColdWaterPipe).IsWallRelated(southWall));
+            Assert.False(new WallWaterPath(new List<Vector3> { new Vector3(5f, 0f, 1f), new Vector3(6.5f, 0f, 1f) }, TheType.ColdWaterPipe).IsWallRelated(southWall));
         }
 
         [Fact]

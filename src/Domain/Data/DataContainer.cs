@@ -769,7 +769,7 @@ namespace WiringAlgo_2_0.Domain.Data
 
                         Vector3 temp = Geometric.GetCrossPointOfLine(connectedWalls[i].WallStartPoint, connectedWalls[i].WallEndPoint,
                             connectedWalls[j].WallStartPoint, connectedWalls[j].WallEndPoint);
-                        if (temp.Equals(new Vector3())) continue;
+                        if (temp.Equals(new Vector3()) && !Geometric.AlmostOnLine(connectedWalls[i].WallStartPoint, connectedWalls[i].WallEndPoint, 0.01f, temp)) continue;
                         WallSegment p, c;
                         p = connectedWalls[i];
                         c = connectedWalls[j];
@@ -1310,6 +1310,12 @@ namespace WiringAlgo_2_0.Domain.Data
             {
                 return;
             }
+            // Of collinear walls, the ones the entity stands in front of come first.
+            List<WallSegment> inFront = tempList.FindBy(wall => Geometric.IsHover(wall.WallStartPoint, wall.WallEndPoint, entity.Position));
+            if (inFront.Count > 0)
+            {
+                tempList = inFront;
+            }
 
             WallSegment closest = DistanceUtility.
                 FindClosestPoint(tempList, entity, (wall, e)
@@ -1525,7 +1531,7 @@ namespace WiringAlgo_2_0.Domain.Data
                 });
                 for (int i = 0; i < res.Count; i++)
                 {
-                    res[i].CustomLoopIndex = i;//按返回回寄给优先排
+                    res[i].CustomLoopIndex = i + 1;//按返回回寄给优先排 (from 1: index 0 means no custom loop)
                 }
             }
             Instance.CustomSocketMap = customMap;

@@ -242,7 +242,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                 {
                     var corssPoint = UnityGeometryHelper.Geometric.GetCorssPointOfSegment(j, pair.Key, thisP, cross);
                     List<Vector3> needCutSegment = new List<Vector3>() { j, pair.Key };
-                    if (!corssPoint.Equals(default(Vector3)))
+                    if (UnityGeometryHelper.Geometric.Meet(j, pair.Key, thisP, cross))
                     {
                         cutList.Add(needCutSegment);
                         needCut.Add(needCutSegment, corssPoint);
@@ -444,8 +444,8 @@ namespace WiringAlgo_2_0.Utility.Extension
             //检查这个垂直线是否会和这条边重合,如果和一条点重合，那么就要断开成两个边
             Vector3 hover = UnityGeometryHelper.Geometric.GetHoverPoint(a, b, checkP, 999f);
 
-            //假如求不出来垂直线，那么说明不是一个好的边
-            if (hover.Equals(default(Vector3)))
+            //假如求不出来垂直线，那么说明不是一个好的边 (a foot at the origin is a real foot)
+            if (hover.Equals(default(Vector3)) && !UnityGeometryHelper.Geometric.IsHover(a, b, checkP))
             {
                 return false;
             }

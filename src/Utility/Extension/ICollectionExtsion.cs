@@ -108,14 +108,13 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// <summary>
         /// Detects overlap by counting. If the de-duplicated union is shorter than a.Count +
         /// b.Count, something was dropped. For example, a=[1,2] and b=[2,3] give a union of 3, not
-        /// 4, so the result is true. A repeated value inside b also shortens the union and gives
-        /// true.
+        /// 4, so the result is true. A value repeated inside b is counted once.
         /// </summary>
         public static bool IsListIntersectionExist<T>(this List<T> a, List<T> b)
         {
             List<T> check = new List<T>(a.ToArray());
             check.AppendNoDup(b);
-            return !(check.Count == a.Count + b.Count);
+            return !(check.Count == a.Count + b.Distinct().Count());
         }
         /// <summary>
         /// Equal lengths and the same multiset of values come first. Then the elements must match
@@ -141,12 +140,11 @@ namespace WiringAlgo_2_0.Utility.Extension
 
         }
         /// <summary>
-        /// The value check here uses Equals, not compare. Only the positional pass uses the
-        /// supplied delegate.
+        /// Both the value check and the positional pass use the supplied delegate.
         /// </summary>
         public static bool IsListSeqSame<T>(this List<T> a, List<T> b, Delegates.Compare<T> compare)
         {
-            if (a.IsListValueSame(b))
+            if (a.IsListValueSame(b, compare))
             {
                 for (int i = 0; i < a.Count; i++)
                 {
@@ -221,12 +219,11 @@ namespace WiringAlgo_2_0.Utility.Extension
             return false;
         }
         /// <summary>
-        /// Fails early when a has fewer items than toCheck. Because of that rule, a toCheck holding
-        /// the same value twice can fail against a smaller collection.
+        /// Fails early when a has fewer items than toCheck has distinct values.
         /// </summary>
         public static bool ContainsAll<T>(this ICollection<T> a, params T[] toCheck)
         {
-            if (a.Count < toCheck.Length) { return false; }
+            if (a.Count < toCheck.Distinct().Count()) { return false; }
             foreach (var toChecker in toCheck)
             {
                 if (!a.Contains(toChecker))
@@ -699,7 +696,8 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// The chain starts at a wall whose start or end neighbours are not in this list, which is
         /// an open end. If every wall has neighbours in the list at both ends, FatalError is
         /// thrown. The rest is built greedily by following IsConnectTo from the current head. The
-        /// walls must therefore form one chain reachable from that end.
+        /// walls must therefore form one chain reachable from that end; otherwise FatalError is
+        /// thrown too.
         /// </summary>
         public static List<WallSegment> SortToSequence(this List<WallSegment> wall)
         {
@@ -723,6 +721,7 @@ namespace WiringAlgo_2_0.Utility.Extension
             remain.Remove(head);
             while (remain.Count != 0)
             {
+                int remainBefore = remain.Count;
                 for (int j = 0; j < remain.Count; j++)
                 {
                     if (head.IsConnectTo(remain[j]))
@@ -732,6 +731,10 @@ namespace WiringAlgo_2_0.Utility.Extension
                         remain.RemoveAt(j);
                         break;
                     }
+                }
+                if (remain.Count == remainBefore)
+                {
+                    throw new FatalError("[ICOEX][WallSortToSeq] Walls Not In One Chain!");
                 }
             }
             return sorted;
@@ -922,7 +925,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                         var compare = groups[i];
                         for (int j = 0; j < one.Value.Count; j++)
                         {
-                            if (one.Value[j].IsClose(compare))
+                            if (one.Value[j].IsClose(compare, offset))
                             {
                                 // Snaps the neighbour onto the representative. RemoveAllDup below
                                 // then collapses the copies this creates.
@@ -966,7 +969,7 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// </summary>
         public static List<List<T>> GetConnectLayer<T>(this Dictionary<T, List<T>> graph, T head)
         {
-            List<List<T>> layer = new List<List<T>>();
+            List<List<T>> layer = new List<List<T>>() { new List<T>() { head } };
             List<T> used = new List<T>() { head };
             List<T> toStart = new List<T>() { head };
             List<T> toAdd = new List<T>(); // others
@@ -980,7 +983,10 @@ namespace WiringAlgo_2_0.Utility.Extension
                 // shortest distance.
                 toAdd.RemoveList(used);
                 used.AppendNoDup(toAdd);
-                layer.Add(toAdd);
+                if (toAdd.Count != 0)
+                {
+                    layer.Add(toAdd);
+                }
                 toStart = toAdd;
                 toAdd = new List<T>();
             }
@@ -1127,8 +1133,15 @@ namespace WiringAlgo_2_0.Utility.Extension
                 List<T> thisGroup = new List<T>();
                 thisGroup.Add(all[0]);
                 all.RemoveAt(0);
-                thisGroup.AppendNoDup(all.FindBy(a => a.IsInSameGroup(thisGroup, isSameGroup)));
-                all.RemoveList(thisGroup);
+                // Members found join the group, and the search runs again until none is found, so
+                // a chain of linked items ends in one group.
+                List<T> joined = all.FindBy(a => a.IsInSameGroup(thisGroup, isSameGroup));
+                while (!joined.IsEmptyOrNull())
+                {
+                    thisGroup.AppendNoDup(joined);
+                    all.RemoveList(joined);
+                    joined = all.FindBy(a => a.IsInSameGroup(thisGroup, isSameGroup));
+                }
                 groups.Add(thisGroup);
             }
             return groups;

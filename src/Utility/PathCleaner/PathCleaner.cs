@@ -58,7 +58,7 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
             }
             // The shared end point is kept twice here; merge callers later drop points closer than
             // 0.01 apart.
-            thisPath.Points.Append(path.Points);
+            thisPath.Points.Append(path.Points, true);
 
             //子配电箱到分电箱连接后,不加此代码的话分电箱的入环路状态不会传递给子配电箱
             if (thisPath is ElePath&&path is ElePath)
@@ -295,9 +295,9 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
             {
                 for (int j = 1; j < res[i].Points.Count - 1; j++)
                 {
-                    // A middle point is dropped when its two segments are parallel or either is
+                    // A middle point is dropped when its two segments run the same way or either is
                     // shorter than 0.03; end points are never removed.
-                    if ((res[i].Points[j - 1] - res[i].Points[j]).IsDirParallel(res[i].Points[j] - res[i].Points[j + 1])
+                    if ((res[i].Points[j - 1] - res[i].Points[j]).IsDirSame(res[i].Points[j] - res[i].Points[j + 1])
                         || (res[i].Points[j - 1] - res[i].Points[j]).magnitude < 0.03f
                         || (res[i].Points[j] - res[i].Points[j + 1]).magnitude < 0.03f)
                     {
@@ -312,7 +312,7 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
         {
             for (int i = 1; i < toClean.Points.Count - 1; i++)
             {
-                if ((toClean.Points[i - 1] - toClean.Points[i]).IsDirParallel(toClean.Points[i] - toClean.Points[i + 1])
+                if ((toClean.Points[i - 1] - toClean.Points[i]).IsDirSame(toClean.Points[i] - toClean.Points[i + 1])
                     || (toClean.Points[i - 1] - toClean.Points[i]).magnitude < 0.03f
                     || (toClean.Points[i] - toClean.Points[i + 1]).magnitude < 0.03f)
                 {
@@ -383,8 +383,9 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
                 Vector3 p2 = toClean.Points[i + 1];
                 Vector3 p3 = toClean.Points[i + 2];
 
-                // Runs of three points at one height are left unchanged.
-                if (p1.IsYSame(p2) && p2.IsYSame(p3))
+                // Runs of three points at one height, and a point up or down between two at one
+                // height (a drop to a box and back), are left unchanged.
+                if (p1.IsYSame(p3))
                 {
                     continue;//每次都会做这种判断太影响性能，由数据库提交本身就有的垂直边不予继续处理
                 }

@@ -653,7 +653,7 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
         /// </summary>
         private List<IUndirectedVHPGraphNode> GetCutPoint()
         {
-            // A node is a cut point when removing it changes the number of connected components,
+            // A node is a cut point when removing it raises the number of connected components,
             // so the count for the whole graph is taken first as the baseline.
             int global = GetUnicomComponents().Count;
             List<IUndirectedVHPGraphNode> ret = new List<IUndirectedVHPGraphNode>();
@@ -663,7 +663,7 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
                 // Nodes itself.
                 UndirectedVHPGraph newOne = new UndirectedVHPGraph(new List<IUndirectedVHPGraphNode>(Nodes.ToArray()));
                 newOne.Nodes.Remove(Nodes[i]);
-                if (newOne.GetUnicomComponents().Count != global)
+                if (newOne.GetUnicomComponents().Count > global)
                 {
                     ret.Add(Nodes[i]);
                 }
