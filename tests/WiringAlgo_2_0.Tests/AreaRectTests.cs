@@ -75,6 +75,25 @@ namespace WiringAlgo_2_0.Tests
         }
 
         [Fact]
+        public void ADirectedPathKeepsTheStraightRunPastCandidatesThatDoNotTurnToTheTarget()
+        {
+            // A 5x4 area cut by hand into a ring: bottom row H, A, B; top row Qh, L1, L2, Qb. A
+            // touches L1 and L2 only at corners. From H heading +x, A is the nearest node of the
+            // run to L2 but cannot reach it with one turn; B can, up through Qb.
+            var rects = new[] { "0,0,0;2,0,0;2,0,2;0,0,2", "2,0,0;4,0,0;4,0,2;2,0,2", "4,0,0;5,0,0;5,0,2;4,0,2",
+                "0,0,2;2,0,2;2,0,4;0,0,4", "2,0,2;3,0,2;3,0,4;2,0,4", "3,0,2;4,0,2;4,0,4;3,0,4", "4,0,2;5,0,2;5,0,4;4,0,4" }
+                .Select(r => Break(r).Single()).ToList();
+            foreach (var r in rects) r.ConnectedRects = rects.Where(o => o != r && r.IsConnectTo(o)).ToList();
+            foreach (var r in rects) foreach (var o in r.ConnectedRects) r.GetConnectRecEdge(o);
+
+            var path = new UndirectedVHPGraph(rects.ToType<AreaRect, IUndirectedVHPGraphNode>())
+                .GetPathFromTo(rects.Single(r => Span(r) == "0..2,0..2"), Vector3.right, rects.Single(r => Span(r) == "3..4,2..4"))
+                .Cast<AreaRect>().ToList();
+
+            Assert.Equal(new[] { "0..2,0..2", "2..4,0..2", "4..5,0..2", "4..5,2..4", "3..4,2..4" }, path.Select(Span));
+        }
+
+        [Fact]
         public void EdgesKnowTheirSideAndAPointFarFromTheEdgesUsesTheEdgeItIsOn()
         {
             var room = new Area("L", AreaType.LivingArea, LRoom.StringToVector3List(), 2.8f, 0f);

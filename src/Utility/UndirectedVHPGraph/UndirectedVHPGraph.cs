@@ -467,10 +467,12 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
             if (retNodes.IsEmptyOrNull())
             {
                 // Candidates are tried from the nearest to lower outwards. Those that fail are
-                // removed from onHigherDir, which uses up the straight run already checked.
-                while (!onHigherDir.IsEmptyOrNull())
+                // removed from a copy, so onHigherDir keeps the whole straight run for the nodes
+                // added before cp.
+                List<IUndirectedVHPGraphNode> candidates = onHigherDir.DeepClone();
+                while (!candidates.IsEmptyOrNull())
                 {
-                    IUndirectedVHPGraphNode cp = onHigherDir.FindClosestPoint(lowerNode,
+                    IUndirectedVHPGraphNode cp = candidates.FindClosestPoint(lowerNode,
                         (a, b) => { return a.GetCenter().XZDistance(b.GetCenter()); });
                     if (cp.IsLConnectTo(lowerNode, canUse))
                     {
@@ -493,7 +495,7 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
                     }
                     else
                     {
-                        onHigherDir.Remove(cp);
+                        candidates.Remove(cp);
                     }
                 }
             }
