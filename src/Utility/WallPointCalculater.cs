@@ -216,8 +216,7 @@ namespace WiringAlgo_2_0.Utility
                 }
                 else
                 {
-                    // Repeated end points append the same walls again, so lists can hold
-                    // duplicates.
+                    // Append drops repeats (allowDup is false), so a point lists each wall once.
                     pointWallMap[point] = pointWallMap[point].Append(connecteds).ToList();
                 }
             }
