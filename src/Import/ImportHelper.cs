@@ -81,7 +81,7 @@ namespace WiringAlgo_2_0.Import
         JsonData SaveGet(JsonData data, string key)
         {
             // A missing key and an explicit JSON null value are both mapped to the empty text.
-            var res = data.Keys.Contains(key) ? data[key] : null;
+            var res = data.SaveGet(key);
             if (res != null)
             {
                 return res;
