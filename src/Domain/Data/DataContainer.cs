@@ -23,7 +23,6 @@ using WiringAlgo_2_0.Utility.Extension;
 #endregion
 namespace WiringAlgo_2_0.Domain.Data
 {
-#line hidden
     public class DataContainer:IJsonAble
     {
         private static DataContainer _instance = null;
