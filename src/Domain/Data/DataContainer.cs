@@ -1,4 +1,4 @@
-#region A
+#region Defines
 
 #define LabelWaterEntity
 
@@ -213,20 +213,20 @@ namespace WiringAlgo_2_0.Domain.Data
 
             if (data.Keys.Contains(cycKey))
             {
-                JsonData data2 = data[cycKey];
-                if (data2 != null
-                    && !((string)(data2.ToString())).IsEmptyOrNull()
-                    && ((string)(data2.ToString())).ToUpper() != "NULL")
+                JsonData cycData = data[cycKey];
+                if (cycData != null
+                    && !cycData.ToString().IsEmptyOrNull()
+                    && cycData.ToString().ToUpper() != "NULL")
                 {
                     OnColdPoints = new List<WaterCycPoint>();
                     OnHotPoints = new List<WaterCycPoint>();
 
-                    if (data2.Keys.Contains(coldWaterPointsKey)
-                        && !data2[coldWaterPointsKey].ToString().IsEmptyOrNull())
+                    if (cycData.Keys.Contains(coldWaterPointsKey)
+                        && !cycData[coldWaterPointsKey].ToString().IsEmptyOrNull())
                     {
-                        if (data2[coldWaterPointsKey].IsArray)
+                        if (cycData[coldWaterPointsKey].IsArray)
                         {
-                            foreach (JsonData item in data2[coldWaterPointsKey])
+                            foreach (JsonData item in cycData[coldWaterPointsKey])
                             {
                                 WaterCycPoint cp = new WaterCycPoint();
                                 cp.FromJsonData(item);
@@ -234,12 +234,12 @@ namespace WiringAlgo_2_0.Domain.Data
                             }
                         }
                     }
-                    if(data2.Keys.Contains(hotWaterPointsKey)
-                        && !data2[hotWaterPointsKey].ToString().IsEmptyOrNull())
+                    if(cycData.Keys.Contains(hotWaterPointsKey)
+                        && !cycData[hotWaterPointsKey].ToString().IsEmptyOrNull())
                     {
-                        if (data2[hotWaterPointsKey].IsArray)
+                        if (cycData[hotWaterPointsKey].IsArray)
                         {
-                            foreach (JsonData item in data2[hotWaterPointsKey])
+                            foreach (JsonData item in cycData[hotWaterPointsKey])
                             {
                                 WaterCycPoint cp = new WaterCycPoint();
                                 cp.FromJsonData(item);
@@ -713,7 +713,7 @@ namespace WiringAlgo_2_0.Domain.Data
 
             List<List<WallSegment>> connectedC;//连接墙体集合第一层集合
             connectedC = new List<List<WallSegment>>();
-            for (int i = 0; i < allisContectWalls.Count; i--, i++)
+            for (int i = 0; i < allisContectWalls.Count;)
             {
                 WallSegment pointer = allisContectWalls[i];
                 connectedIds = pointer.ConnectWallIds.DeepClone();
@@ -1082,13 +1082,13 @@ namespace WiringAlgo_2_0.Domain.Data
 
                 foreach (WallSegment addwall in newWallSegs)
                 {
-                    Area in1 = AllAreas.FindByID(addwall.OnWallLeftAreaId);
-                    if (in1 != null)
-                        in1.WallSegmentsAroundIds.AddNoDup(addwall.Id);
+                    Area leftArea = AllAreas.FindByID(addwall.OnWallLeftAreaId);
+                    if (leftArea != null)
+                        leftArea.WallSegmentsAroundIds.AddNoDup(addwall.Id);
 
-                    Area in2 = AllAreas.FindByID(addwall.OnWallRightAreaId);
-                    if (in2 != null)
-                        in2.WallSegmentsAroundIds.AddNoDup(addwall.Id);
+                    Area rightArea = AllAreas.FindByID(addwall.OnWallRightAreaId);
+                    if (rightArea != null)
+                        rightArea.WallSegmentsAroundIds.AddNoDup(addwall.Id);
                 }
 
                 #endregion
@@ -1216,10 +1216,8 @@ namespace WiringAlgo_2_0.Domain.Data
                     throw new DataError("DCGFG");
                 }
 
-                int fi = _tempId;
-
                 WallSegment newWall = new WallSegment(
-                    match[0].Id + "_" + fi, match[0].Type,
+                    match[0].Id + "_" + _tempId, match[0].Type,
                     thisP, nextP, match[0].Thickness, new List<Vector3>());
                 newWall.WallAtStartId = wallsRelated.FindBy(
                     a => a.IsConnectTo(newWall.WallStartPoint)).GetIds();
