@@ -93,8 +93,6 @@ namespace WiringAlgo_2_0.Import
 
         public string GetData(string oriJson)
         {
-            var retVal = new JsonData();
-
             var readTxt = File.ReadAllText(GetPathOf("ToData"));
             var model = new JsonToJsonConfig
             {
@@ -273,22 +271,22 @@ namespace WiringAlgo_2_0.Import
                 case (int)Tag.RE_SHUI_GONGSHUIKOU:
                     // Hot supply and dual consumers count as double in WaterCounter, while single
                     // cold or hot consumers count once. Cold supply and prefilters do not count.
-                    Domain.WaterCounter.Instance.AddDoubleInner();
-                    curType = typeof(WiringAlgo_2_0.Entity.WaterEntity.HotWaterSupplyer_NotDivided);
+                    WaterCounter.Instance.AddDoubleInner();
+                    curType = typeof(HotWaterSupplyer_NotDivided);
                     break;
                 case (int)Tag.LENG_SHUI_GONGSHUIKOU:
                     curType = typeof(ColdWaterSupplyer);
                     break;
                 case (int)Tag.LENG_SHUI_XIAOHAOKOU:
-                    Domain.WaterCounter.Instance.AddInner();
+                    WaterCounter.Instance.AddInner();
                     curType = typeof(ColdWaterConsumer);
                     break;
                 case (int)Tag.RE_SHUI_XIAOHAOKOU:
-                    Domain.WaterCounter.Instance.AddInner();
+                    WaterCounter.Instance.AddInner();
                     curType = typeof(HotWaterConsumer);
                     break;
                 case (int)Tag.LENG_RE_SHUI_XIAOHAOKOU:
-                    Domain.WaterCounter.Instance.AddDoubleInner();
+                    WaterCounter.Instance.AddDoubleInner();
                     curType = typeof(DoubleConsumer);
                     break;
 
@@ -365,18 +363,14 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var v3InMMJson = SaveGet(data, "middleStartPoint").ToString();
-            var v3InM = V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
-
-            return v3InM;
+            return V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
         }
 
         public string GetWallEndPoint(string oriJson)
         {
             JsonData data = JsonMapper.ToObject(oriJson);
             var v3InMMJson = SaveGet(data, "middleEndPoint").ToString();
-            var v3InM = V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
-
-            return v3InM;
+            return V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
         }
 
         public string GetWallThick(string oriJson)
@@ -500,9 +494,9 @@ namespace WiringAlgo_2_0.Import
             var allRelevance = StringToDividedString(relJsonString, '^', '|');
             var retVal = new List<string>();
 
-            foreach (var each5 in allRelevance)
+            foreach (var eachGroup in allRelevance)
             {
-                retVal.AppendNoDup(each5);
+                retVal.AppendNoDup(eachGroup);
             }
 
             // List.Remove drops only the first match. AppendNoDup appears to have kept only one
@@ -563,27 +557,27 @@ namespace WiringAlgo_2_0.Import
             var data = JsonMapper.ToObject(oriJson);
             var relJsonString = data["wallRelevance"].ToString();
             var allRelevance = StringToDividedString(relJsonString);
-            var allAreaIds = new List<string>();
+            var allWallIds = new List<string>();
 
-            foreach (var eachArea in allRelevance)
+            foreach (var eachGroup in allRelevance)
             {
-                allAreaIds.AppendNoDup(eachArea);
+                allWallIds.AppendNoDup(eachGroup);
             }
 
-            if (allAreaIds.IsEmptyOrNull())
+            if (allWallIds.IsEmptyOrNull())
             {
                 return string.Empty;
             }
 
-            return allAreaIds.ToJsonData((string a) => a).ToJson();
+            return allWallIds.ToJsonData((string a) => a).ToJson();
         }
 
         public string GetType(string oriJson)
         {
-            var areaTypee = GetWhatArea(oriJson);
+            var areaType = GetWhatArea(oriJson);
 
             // Returns "1" for either living-area code and "0" otherwise.
-            return (IsAreaLiving(Convert.ToInt32(areaTypee)) ? 1 : 0).ToString();
+            return (IsAreaLiving(Convert.ToInt32(areaType)) ? 1 : 0).ToString();
         }
 
         public string GetWhatArea(string oriJson)
@@ -629,7 +623,6 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var clientIdListString = SaveGet(data, "modelIdList").ToString();
-            var retVal = new JsonData();
             var stringList = StringToStringList(clientIdListString, '|');
             // Empty ids left by leading, trailing or double '|' separators are removed.
             stringList.RemoveAll(a => a.IsEmptyOrNull());
@@ -661,7 +654,6 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var clientIdListString = SaveGet(data, "wallIds").ToString();
-            var retVal = new JsonData();
             var stringList = StringToStringList(clientIdListString, '|');
             stringList.RemoveAll(a => a.IsEmptyOrNull());
             if (stringList.IsEmptyOrNull())
@@ -691,8 +683,7 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var v3InMMJson = SaveGet(data,"modelPosition").ToString();
-            var v3InM = V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
-            return v3InM;
+            return V3inMMFromServerToV3InMForDataContainer(v3InMMJson);
         }
 
         /// <summary>
@@ -708,8 +699,7 @@ namespace WiringAlgo_2_0.Import
         public string GetOnWall(string oriJson)
         {
             var data = JsonMapper.ToObject(oriJson);
-            var retVal = SaveGet(data, "modelOnThisWallId").ToString();
-            return retVal;
+            return SaveGet(data, "modelOnThisWallId").ToString();
         }
 
         public string GetInArea(string oriJson)
@@ -718,14 +708,9 @@ namespace WiringAlgo_2_0.Import
             var areaIdWithSlash = SaveGet(data,"modelBelongsAreasId").ToString();
             var areaIdList = StringToStringList(areaIdWithSlash);
 
-            var retVal = string.Empty;
-
-
             // Only the first area is used. An empty field gives "" rather than throwing, because
             // the split always yields one element.
-            retVal = areaIdList[0];
-
-            return retVal;
+            return areaIdList[0];
         }
 
         public string GetForwardDir(string oriJson)
@@ -751,9 +736,7 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var clientSideinfo = SaveGet(data, "modelPosition").ToString();
-            var v3InM = V3inMMFromServerToV3InMForDataContainer(clientSideinfo);
-
-            return v3InM;
+            return V3inMMFromServerToV3InMForDataContainer(clientSideinfo);
         }
 
         public string GetModelWidth(string oriJson)
@@ -788,8 +771,7 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var typeValue = Convert.ToInt32(data["coverage"].ToString());
-            string retVal = string.Empty;
-            var tDataStructure = new List<BaseBox.EleType>();
+            var eleTypes = new List<BaseBox.EleType>();
 
             // Each tag yields at most one EleType. The weak box is kept apart from weak wall
             // sockets, and circuit breakers are grouped with wall sockets. An unknown tag gives
@@ -800,7 +782,7 @@ namespace WiringAlgo_2_0.Import
                 case (int)Tag.TWO_LIAN_SWITCH:
                 case (int)Tag.THREE_LIAN_SWITCH:
                 case (int)Tag.FOUR_LIAN_SWITCH:
-                    tDataStructure.Add(BaseBox.EleType.Switch);
+                    eleTypes.Add(BaseBox.EleType.Switch);
                     break;
                 case (int)Tag.THREE_KONG_SOCKET:
                 case (int)Tag.FIVE_KONGDAIKAI_SOCKET:
@@ -809,19 +791,19 @@ namespace WiringAlgo_2_0.Import
                 case (int)Tag.THREE_KONGKAI_SOCKET:
                 case (int)Tag.SEVNE_KONG_SOCKET:
                 case (int)Tag.断路器:
-                    tDataStructure.Add(BaseBox.EleType.ForceWallSocket);
+                    eleTypes.Add(BaseBox.EleType.ForceWallSocket);
                     break;
                 case (int)Tag.DICHA_SOCKET:
-                    tDataStructure.Add(BaseBox.EleType.ForcePlaneSocket);
+                    eleTypes.Add(BaseBox.EleType.ForcePlaneSocket);
                     break;
                 case (int)Tag.XIDING_LIGHT:
                 case (int)Tag.DIAO_LIGHT:
                 case (int)Tag.BI_LIGHT:
                 case (int)Tag.TONG_LIGHT:
-                    tDataStructure.Add(BaseBox.EleType.Light);
+                    eleTypes.Add(BaseBox.EleType.Light);
                     break;
                 case (int)Tag.SHUANGPAI_QIANGDIANXIANG:
-                    tDataStructure.Add(BaseBox.EleType.ForceBox);
+                    eleTypes.Add(BaseBox.EleType.ForceBox);
                     break;
                 case (int)Tag.CALL_PANEL:
                 case (int)Tag.NETWORK_PANEL:
@@ -829,15 +811,15 @@ namespace WiringAlgo_2_0.Import
                 case (int)Tag.NETWORK_CALL_PANEL:
                 case (int)Tag.NETWORK_NETWORK_PANEL:
                 case (int)Tag.NETWORK_TV_PANEL:
-                    tDataStructure.Add(BaseBox.EleType.WeakWallSocket);
+                    eleTypes.Add(BaseBox.EleType.WeakWallSocket);
                     break;
                 case (int)Tag.WEAK_DIANXIANG:
-                    tDataStructure.Add(BaseBox.EleType.WeakBox);
+                    eleTypes.Add(BaseBox.EleType.WeakBox);
                     break;
                 default:
                     break;
             }
-            return tDataStructure.ToJsonData((BaseBox.EleType a) => (int)a).ToJson();
+            return eleTypes.ToJsonData((BaseBox.EleType a) => (int)a).ToJson();
         }
 
         public string GetLoopType(string oriJson)
@@ -886,30 +868,29 @@ namespace WiringAlgo_2_0.Import
         {
             var data = JsonMapper.ToObject(oriJson);
             var typeValue = Convert.ToInt32(data["coverage"].ToString());
-            string retVal = string.Empty;
-            var tDataStructure = new List<BaseBox.WeakType>();
+            var weakTypes = new List<BaseBox.WeakType>();
 
             switch (typeValue)
             {
                 case (int)Tag.CALL_PANEL:
-                    tDataStructure = new List<BaseBox.WeakType>{ BaseBox.WeakType.Phone };
+                    weakTypes = new List<BaseBox.WeakType>{ BaseBox.WeakType.Phone };
                     break;
                 case (int)Tag.TV_PANEL:
-                    tDataStructure = new List<BaseBox.WeakType>{ BaseBox.WeakType.TV };
+                    weakTypes = new List<BaseBox.WeakType>{ BaseBox.WeakType.TV };
                     break;
                 case (int)Tag.NETWORK_PANEL:
-                    tDataStructure = new List<BaseBox.WeakType>{ BaseBox.WeakType.Net };
+                    weakTypes = new List<BaseBox.WeakType>{ BaseBox.WeakType.Net };
                     break;
                 case (int)Tag.NETWORK_CALL_PANEL:
-                    tDataStructure = new List<BaseBox.WeakType>
+                    weakTypes = new List<BaseBox.WeakType>
                     { BaseBox.WeakType.Phone, BaseBox.WeakType.Net };
                     break;
                 case (int)Tag.NETWORK_TV_PANEL:
-                    tDataStructure = new List<BaseBox.WeakType>
+                    weakTypes = new List<BaseBox.WeakType>
                     { BaseBox.WeakType.TV, BaseBox.WeakType.Net };
                     break;
                 case (int)Tag.NETWORK_NETWORK_PANEL:
-                    tDataStructure = new List<BaseBox.WeakType>
+                    weakTypes = new List<BaseBox.WeakType>
                     { BaseBox.WeakType.Net, BaseBox.WeakType.Net };
                     break;
 
@@ -920,12 +901,12 @@ namespace WiringAlgo_2_0.Import
 
 
             // Non-weak tags return an empty string, unlike GetEleTypeList which returns "[]".
-            if (tDataStructure.IsEmptyOrNull())
+            if (weakTypes.IsEmptyOrNull())
             {
                 return string.Empty;
             }
 
-            return tDataStructure.ToJsonData((BaseBox.WeakType a) => (int)a).ToJson();
+            return weakTypes.ToJsonData((BaseBox.WeakType a) => (int)a).ToJson();
         }
         public string GetForcePower(string oriJson)
         {
@@ -938,31 +919,24 @@ namespace WiringAlgo_2_0.Import
                 return 0 + "";
             }
 
-            var total = SaveGet(data,"associatedApparatus").ToString();
-            return total;
+            return SaveGet(data,"associatedApparatus").ToString();
         }
 
         public string GetModelCode(string oriJson)
         {
             var data = JsonMapper.ToObject(oriJson);
-            var modelId = SaveGet(data,"materialCode").ToString();
-
-            return modelId;
+            return SaveGet(data,"materialCode").ToString();
         }
         public string GetMaterialId(string oriJson)
         {
             var data = JsonMapper.ToObject(oriJson);
-            var materialId = SaveGet(data, "materialCode").ToString();
-
-            return materialId;
+            return SaveGet(data, "materialCode").ToString();
         }
 
         public string GetModelName(string oriJson)
         {
             var data = JsonMapper.ToObject(oriJson);
-            var modelId = SaveGet(data,"name").ToString();
-
-            return modelId;
+            return SaveGet(data,"name").ToString();
         }
 
         public string GetCanPipeGoThrough(string input)
