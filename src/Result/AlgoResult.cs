@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using LitJson;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.AlgoMain;
@@ -52,7 +53,7 @@ namespace WiringAlgo_2_0.Result
                 if (data.Keys.Contains(WaterKey))
                 {
                     var waterData = data[WaterKey];
-                    WaterResult = new WaterMainResult(new System.Collections.Generic.List<WaterPath>());
+                    WaterResult = new WaterMainResult(new List<WaterPath>());
                     // Skips parsing an empty value (null, "" or {}) so the empty list from the line
                     // above is kept.
                     if (waterData != null && waterData.IsObject && waterData.Count > 0)
@@ -64,7 +65,7 @@ namespace WiringAlgo_2_0.Result
                 if (data.Keys.Contains(EleKey))
                 {
                     var eleData = data[EleKey];
-                    EleResult = new EleMainResult(new System.Collections.Generic.List<ElePath>());
+                    EleResult = new EleMainResult(new List<ElePath>());
                     if (eleData != null && eleData.IsObject && eleData.Count > 0)
                     {
                         EleResult.FromJsonData(eleData);

@@ -18,7 +18,7 @@ namespace WiringAlgo_2_0.AlgoMain.GeneralAlgo
             // The connection map is built from allWalls, so the returned path can pass through
             // walls that are in neither the input wall nor the system.
             var map = allWalls.GetWallConnectMap();
-            var closet = DistanceUtility.FindClosestPoint(
+            var closest = DistanceUtility.FindClosestPoint(
                 system,
                 wall,
                 (a, b) =>
@@ -38,7 +38,7 @@ namespace WiringAlgo_2_0.AlgoMain.GeneralAlgo
 
             // Searches the full wall map for a path from the given wall to the closest wall in the
             // system.
-            return DFSHelper.GetShortPathFromTo(map, wall, closet, lengthGetter, disGetter, true);
+            return DFSHelper.GetShortPathFromTo(map, wall, closest, lengthGetter, disGetter, true);
         }
 
         public static List<WallSegment> GenerateWallPathBetween(WallSegment from, WallSegment to, List<WallSegment> allWalls, GetLength<WallSegment>
@@ -46,8 +46,7 @@ namespace WiringAlgo_2_0.AlgoMain.GeneralAlgo
         {
             // The connection map is rebuilt on every call, so callers that route many pairs pay
             // that cost each time.
-            var res = DFSHelper.GetShortPathFromTo(allWalls.GetWallConnectMap(), from, to, lengthGetter, disGetter, true);
-            return res;
+            return DFSHelper.GetShortPathFromTo(allWalls.GetWallConnectMap(), from, to, lengthGetter, disGetter, true);
         }
     }
 }
