@@ -8,7 +8,6 @@ using WiringAlgo_2_0.Utility;
 using WiringAlgo_2_0.Utility.Extension;
 using WiringAlgo_2_0.Utility.UndirectedVHPGraph;
 using UnityGeometryHelper;
-using IUndirectedVHPGraphNode = WiringAlgo_2_0.Utility.UndirectedVHPGraph.IUndirectedVHPGraphNode;
 namespace WiringAlgo_2_0.Entity {
     public class AreaRect : IUndirectedVHPGraphNode {
         public enum OnEdgePos {
@@ -96,11 +95,11 @@ namespace WiringAlgo_2_0.Entity {
         /// </summary>
         public Vector3 OnWhichDir(AreaRect toCheck) {
             var dirToCheck = toCheck.Center - Center;
-            var try1 = new List<Vector3>() {Vector3.forward, Vector3.back, Vector3.left, Vector3.right};
+            var axisDirs = new List<Vector3>() {Vector3.forward, Vector3.back, Vector3.left, Vector3.right};
 
-            for (int i = 0; i < try1.Count; i++) {
-                if (Geometric.IsDirSame(dirToCheck, try1[i], 10f)) {
-                    return try1[i];
+            for (int i = 0; i < axisDirs.Count; i++) {
+                if (Geometric.IsDirSame(dirToCheck, axisDirs[i], 10f)) {
+                    return axisDirs[i];
                 }
             }
             
@@ -157,9 +156,9 @@ namespace WiringAlgo_2_0.Entity {
             }
 
             var result = new List<AreaRectEdge>();
-            foreach (var VARIABLE in Edges) {
-                if (Mathf.Abs(VARIABLE.Width - longLength) < 0.01f) {
-                    result.Add(VARIABLE);
+            foreach (var edge in Edges) {
+                if (Mathf.Abs(edge.Width - longLength) < 0.01f) {
+                    result.Add(edge);
                 }
             }
 
@@ -454,11 +453,11 @@ namespace WiringAlgo_2_0.Entity {
 
             // The break counts each of this rect's corners at most once, even when two of the
             // other rect's corners fall within 0.03 of it.
-            var sameCount = new List<Vector3>();
+            var samePoints = new List<Vector3>();
             for (int i = 0; i < Points.Count; i++) {
                 for (int j = 0; j < toCheck.Points.Count; j++) {
                     if (Geometric.IsClose(Points[i], toCheck.Points[j], 0.03f)) {
-                        sameCount.Add(Points[i]);
+                        samePoints.Add(Points[i]);
                         break;
                     }
                 }
@@ -466,13 +465,13 @@ namespace WiringAlgo_2_0.Entity {
 
             // Connected rects share exactly one edge, so any count other than two corners means
             // the geometry and the connection lists disagree.
-            if (sameCount.Count != 2) {
-                throw new Exception($"Two connected AreaRect have {sameCount.Count} same points");
+            if (samePoints.Count != 2) {
+                throw new Exception($"Two connected AreaRect have {samePoints.Count} same points");
             }
 
             if (Edges.IsEmptyOrNull() == false) {
                 for (int i = 0; i < Edges.Count; i++) {
-                    if (Edges[i].IsSame(sameCount[0], sameCount[1], 0.01f)) {
+                    if (Edges[i].IsSame(samePoints[0], samePoints[1], 0.01f)) {
                         Edges[i].OnSideRects = Edges[i].OnSideRects.SaveInit();
                         Edges[i].OnSideRects.AddNoDup(this);
                         Edges[i].OnSideRects.AddNoDup(toCheck);
@@ -491,8 +490,8 @@ namespace WiringAlgo_2_0.Entity {
             // No existing edge of this rect matches the shared corners, so a new edge is made and
             // added to both rects' Edges.
             var result = new AreaRectEdge();
-            result.PointA = sameCount[0];
-            result.PointB = sameCount[1];
+            result.PointA = samePoints[0];
+            result.PointB = samePoints[1];
             result.OnSideRects = result.OnSideRects.SaveInit();
             result.OnSideRects.Add(this);
             result.OnSideRects.Add(toCheck);
@@ -616,9 +615,9 @@ namespace WiringAlgo_2_0.Entity {
         /// run or one turn joins them.
         /// </summary>
         public bool IsLConnectTo(IUndirectedVHPGraphNode checkNode, List<IUndirectedVHPGraphNode> canUse) {
-            var all1 = this.GetGraphNodesOnDirBySequence(canUse).ChangeIntoSingleList();
-            var all2 = checkNode.GetGraphNodesOnDirBySequence(canUse).ChangeIntoSingleList();
-            return all1.IsListIntersectionExist(all2);
+            var thisLineNodes = this.GetGraphNodesOnDirBySequence(canUse).ChangeIntoSingleList();
+            var checkLineNodes = checkNode.GetGraphNodesOnDirBySequence(canUse).ChangeIntoSingleList();
+            return thisLineNodes.IsListIntersectionExist(checkLineNodes);
         }
         
         public void ShowPointSeqOnEdge() {
@@ -644,24 +643,24 @@ namespace WiringAlgo_2_0.Entity {
                 }
             }
 
-            foreach (var VARIABLE in point2Point) {
+            foreach (var pointPositions in point2Point) {
                 // A point seen on only one edge gets its own position or its partner's position
                 // added, so that a line can still be drawn from it.
-                if (VARIABLE.Value.Count == 1) {
-                    if (VARIABLE.Key.InRect == this) {
-                        VARIABLE.Value.Add(VARIABLE.Key.PointPosition);
-                        VARIABLE.Key.OnEdge.Show(20);
+                if (pointPositions.Value.Count == 1) {
+                    if (pointPositions.Key.InRect == this) {
+                        pointPositions.Value.Add(pointPositions.Key.PointPosition);
+                        pointPositions.Key.OnEdge.Show(20);
                     }
-                    else if (VARIABLE.Key.Connected.InRect == this) {
-                        VARIABLE.Value.Add(VARIABLE.Key.Connected.PointPosition);
-                        VARIABLE.Key.Connected.OnEdge.Show(20);
+                    else if (pointPositions.Key.Connected.InRect == this) {
+                        pointPositions.Value.Add(pointPositions.Key.Connected.PointPosition);
+                        pointPositions.Key.Connected.OnEdge.Show(20);
                     }
                 }
             }
             
-            foreach (var VARIABLE in point2Point) {
-                Color color = new Color();
-                switch (VARIABLE.Key.GroupType) {
+            foreach (var pointPositions in point2Point) {
+                Color color;
+                switch (pointPositions.Key.GroupType) {
                     case ConnectPointGroupType.ForceSupplyGroup:
                         color = Color.magenta;
                         break;
@@ -675,7 +674,7 @@ namespace WiringAlgo_2_0.Entity {
                         color = Color.white;
                         break;
                 }
-                DebugOutput.ShowLineUp("ShowInsideConDebug", color, 20, VARIABLE.Value.ToArray());
+                DebugOutput.ShowLineUp("ShowInsideConDebug", color, 20, pointPositions.Value.ToArray());
             }
             
         }
@@ -688,20 +687,20 @@ namespace WiringAlgo_2_0.Entity {
                 }
             }
 
-            foreach (var VARIABLE in point2Point) {
-                if (VARIABLE.Value.Count == 1) {
-                    if (VARIABLE.Key.InRect == this) {
-                        VARIABLE.Value.Add(VARIABLE.Key.PointPosition);
+            foreach (var pointPositions in point2Point) {
+                if (pointPositions.Value.Count == 1) {
+                    if (pointPositions.Key.InRect == this) {
+                        pointPositions.Value.Add(pointPositions.Key.PointPosition);
                     }
-                    else if (VARIABLE.Key.Connected.InRect == this) {
-                        VARIABLE.Value.Add(VARIABLE.Key.Connected.PointPosition);
+                    else if (pointPositions.Key.Connected.InRect == this) {
+                        pointPositions.Value.Add(pointPositions.Key.Connected.PointPosition);
                     }
                 }
             }
 
-            foreach (var VARIABLE in point2Point) {
-                Color color = new Color();
-                switch (VARIABLE.Key.GroupType) {
+            foreach (var pointPositions in point2Point) {
+                Color color;
+                switch (pointPositions.Key.GroupType) {
                     case ConnectPointGroupType.ForceSupplyGroup:
                         color = Color.magenta;
                         break;
@@ -715,7 +714,7 @@ namespace WiringAlgo_2_0.Entity {
                         color = Color.white;
                         break;
                 }
-                DebugOutput.ShowLineUp("ShowInsideConDebug", color, 20, VARIABLE.Value.ToArray());
+                DebugOutput.ShowLineUp("ShowInsideConDebug", color, 20, pointPositions.Value.ToArray());
             }
             
         }

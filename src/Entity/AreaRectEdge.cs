@@ -96,11 +96,11 @@ namespace WiringAlgo_2_0.Entity {
         /// </summary>
         public Vector3 GetLeftPointWithForward(Vector3 forward) {
             var toBasePoint = GeometricConstant.TurnLeft * forward;
-            var toCenter = Center;
-            var antiCenter1 = PointA - toCenter;
-            var antiCenter2 = PointB - toCenter;
+            var center = Center;
+            var centerToA = PointA - center;
+            var centerToB = PointB - center;
 
-            return Vector3.Angle(toBasePoint, antiCenter1) < Vector3.Angle(toBasePoint, antiCenter2) ? PointA : PointB;
+            return Vector3.Angle(toBasePoint, centerToA) < Vector3.Angle(toBasePoint, centerToB) ? PointA : PointB;
         }
 
         public bool IsSame(Vector3 a, Vector3 b, float offset = 0.01f) {
@@ -130,14 +130,14 @@ namespace WiringAlgo_2_0.Entity {
         /// is returned, and callers must treat that as none.
         /// </summary>
         public Vector3 GetHoverPointOnSegment(Vector3 ori) {
-            var beenSet = Geometric.GetHoverPoint(PointA, PointB, ori);
-            if (beenSet.Equals(default(Vector3))) {
-                beenSet = Geometric.GetHoverPointOfLine(PointA, PointB, ori);
-                if (beenSet.IsClose(PointA, 0.05f) || beenSet.IsClose(PointB, 0.05f))
-                    return beenSet;
+            var hoverPoint = Geometric.GetHoverPoint(PointA, PointB, ori);
+            if (hoverPoint.Equals(default(Vector3))) {
+                hoverPoint = Geometric.GetHoverPointOfLine(PointA, PointB, ori);
+                if (hoverPoint.IsClose(PointA, 0.05f) || hoverPoint.IsClose(PointB, 0.05f))
+                    return hoverPoint;
                 return default(Vector3);
             }
-            return beenSet;
+            return hoverPoint;
         }
 
         public Vector3 GetHoverPointOnLine(Vector3 ori) {
@@ -204,44 +204,44 @@ namespace WiringAlgo_2_0.Entity {
         /// endpoint; two or more count as lying on the boundary.
         /// </summary>
         public bool IsOnAreaBoundary(Area areaToCheck, float offset = 0.01f) {
-            var newTrans = areaToCheck.Points.DeepClone();
-            var exisingUnConflictedEdge = 0;
+            var areaPoints = areaToCheck.Points.DeepClone();
+            var touchingParallelSideCount = 0;
 
 
-            for (var i = 0; i < newTrans.Count; i++) {
+            for (var i = 0; i < areaPoints.Count; i++) {
                 var edgePointAIndex = i;
-                var edgePointBIndex = (i + 1) % newTrans.Count;
+                var edgePointBIndex = (i + 1) % areaPoints.Count;
 
-                var a = newTrans[edgePointAIndex];
-                var b = newTrans[edgePointBIndex];
+                var a = areaPoints[edgePointAIndex];
+                var b = areaPoints[edgePointBIndex];
 
                 //看是不是平行.
                 if (IsParallelWith(a, b)) {
                     if (Geometric.IsPointAlmostOnSegment(a, b, offset, PointA) || Geometric.IsPointAlmostOnSegment(a, b, offset, PointB) ||
                         a.IsClose(PointB, offset) || a.IsClose(PointA, offset) ||
                         b.IsClose(PointA, offset) || b.IsClose(PointB, offset)) {
-                        exisingUnConflictedEdge++;
+                        touchingParallelSideCount++;
                     }
                 }
             }
 
-            return exisingUnConflictedEdge >= 2;
+            return touchingParallelSideCount >= 2;
         }
 
         /// <summary>
         /// Four corners of a box slightly larger than the edge, used to show an error around it.
         /// </summary>
         public List<Vector3> GetExceptionShowPoints() {
-            var nor = (PointB - PointA).normalized;
-            var newNewA = GeometricConstant.TurnLeft * nor;
-            var newNewB = GeometricConstant.TurnRight * nor;
+            var edgeDir = (PointB - PointA).normalized;
+            var leftDir = GeometricConstant.TurnLeft * edgeDir;
+            var rightDir = GeometricConstant.TurnRight * edgeDir;
             var forwardDis = PointA.XZDistance(PointB) * 1.05f + 0.05f;
             var horizontalDis = PointA.XZDistance(PointB) * 0.1f + 0.02f;
             return new List<Vector3>() {
-                PointA + nor * forwardDis + newNewA * horizontalDis,
-                PointB - nor * forwardDis + newNewA * horizontalDis,
-                PointB - nor * forwardDis + newNewB * horizontalDis,
-                PointA + nor * forwardDis + newNewB * horizontalDis
+                PointA + edgeDir * forwardDis + leftDir * horizontalDis,
+                PointB - edgeDir * forwardDis + leftDir * horizontalDis,
+                PointB - edgeDir * forwardDis + rightDir * horizontalDis,
+                PointA + edgeDir * forwardDis + rightDir * horizontalDis
             };
         }
 
@@ -256,13 +256,11 @@ namespace WiringAlgo_2_0.Entity {
         }
 
         public int GetOnSideRectForceStep() {
-            var rectForceMin = Mathf.Min(OnSideRects.GetValueFrom(a => a.ToForceSupplyStep).ToArray());
-            return rectForceMin;
+            return Mathf.Min(OnSideRects.GetValueFrom(a => a.ToForceSupplyStep).ToArray());
         }
 
         public int GetOnSideRectWeakStep() {
-            var rectWeakMin = Mathf.Min(OnSideRects.GetValueFrom(a => a.ToWeakSupplyStep).ToArray());
-            return rectWeakMin;
+            return Mathf.Min(OnSideRects.GetValueFrom(a => a.ToWeakSupplyStep).ToArray());
         }
 
         /// <summary>
@@ -368,9 +366,9 @@ namespace WiringAlgo_2_0.Entity {
 
             // The usable rect with the smallest force step is returned; null when none can use
             // this edge.
-            res.Sort(new Comparison<AreaRect>((a, b) => {
+            res.Sort((a, b) => {
                 return (a.ToForceSupplyStep - b.ToForceSupplyStep);
-            }));
+            });
 
             if (res.Count > 0) return res[0];
             return null;
@@ -473,7 +471,7 @@ namespace WiringAlgo_2_0.Entity {
         public bool IsPoint1MorOnASide(ConnectPoint point1, ConnectPoint point2) {
             var point1Index = GetPointIndexInSeq(point1);
             var point2Index = GetPointIndexInSeq(point2);
-            if (point1Index == -1 || point2Index == -1) return false;
+            if (point1Index == FixedConstant.Illegal || point2Index == FixedConstant.Illegal) return false;
             return point1Index < point2Index;
         }
 
@@ -512,17 +510,15 @@ namespace WiringAlgo_2_0.Entity {
             // lies to the left of selfDir. GetPopOffset later treats this list as the
             // left-to-right order.
             var pipeThisEdgePoint = DistanceUtility.SortByDistanceFromCloseToFar(pointsToPop, GetLeftPointWithForward(selfDir), (cp, p) => GetSimpleHoverPointOfLine(cp.PointPosition).XZDistance(p));
-            var dirToLeft = new Dictionary<bool, List<ConnectPoint>>();
 
             var pointToLeft = new Dictionary<ConnectPoint, bool>();
             foreach (var cp in pointsToPop) {
                 var con = cp.Connected.PointPosition - cp.PointPosition;
-                dirToLeft.AddOrNew(Geometric.IsOnLeft(selfDir, con), cp);
                 pointToLeft.Add(cp, Geometric.IsOnLeft(selfDir, con));
             }
 
             var res = new Dictionary<ConnectPoint, float>();
-            var pointHasParallelConnected = new Dictionary<ConnectPoint, int>();
+            var goThroughCountOfPoint = new Dictionary<ConnectPoint, int>();
             var theSameEdgePoint = new List<ConnectPoint>();
             var pointsOnDifferentEdge = new List<ConnectPoint>();
             var tmpVertical = new List<ConnectPoint>();
@@ -554,11 +550,11 @@ namespace WiringAlgo_2_0.Entity {
 
             //得到哪些点有多次穿越该区域才能抵达
             for (int i = 0; i < theSameEdgePoint.Count; i++) {
-                pointHasParallelConnected.Add(theSameEdgePoint[i], GetGoThroughCount(theSameEdgePoint[i], rectToPipe, useInnerEdge));
+                goThroughCountOfPoint.Add(theSameEdgePoint[i], GetGoThroughCount(theSameEdgePoint[i], rectToPipe, useInnerEdge));
             }
 
             //排序这些穿越的顺序
-            var DependentPoints = pointHasParallelConnected.OrderBy(a => a.Value).ToDictionary(a => a.Key, a => a.Value).Keys.ToList();
+            var DependentPoints = goThroughCountOfPoint.OrderBy(a => a.Value).ToDictionary(a => a.Key, a => a.Value).Keys.ToList();
             DependentPoints = SortForceFirst(DependentPoints);
             // Each pass takes a point and its partner out together, so a pair gets one shared
             // offset and the partner is never processed a second time.
@@ -586,34 +582,34 @@ namespace WiringAlgo_2_0.Entity {
             for (int i = 0; i < allDifferentPointListToLeft.Count; i++) {
                 var target = allDifferentPointListToLeft[i];
                 var con = target.Connected;
-                var isTest = pointToLeft[target];
-                res.TrickyAdd(target, GetPopOffset(this, target, con, isTest, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
+                var isToLeft = pointToLeft[target];
+                res.TrickyAdd(target, GetPopOffset(this, target, con, isToLeft, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
             }
 
             var allDifferentPointListToRight = allDifferentPointDic[false];
             for (int i = allDifferentPointListToRight.Count - 1; i >= 0; i--) {
                 var target = allDifferentPointListToRight[i];
                 var con = target.Connected;
-                var isTest = pointToLeft[target];
-                res.TrickyAdd(target, GetPopOffset(this, target, con, isTest, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
+                var isToLeft = pointToLeft[target];
+                res.TrickyAdd(target, GetPopOffset(this, target, con, isToLeft, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
             }
 
             //强力元件处理完毕,处理弱力元件
-            var allSameEdgePointDic = pointsOnDifferentEdge.FindBy(a => LoopIdDispatcher.IsWeakId(a.EleLoopId)).DivideBy(a => pointToLeft[a]);
-            var allSameEdgePointListToLeft = allSameEdgePointDic[true];
-            for (int i = 0; i < allSameEdgePointListToLeft.Count; i++) {
-                var target = allSameEdgePointListToLeft[i];
+            var allDifferentWeakPointDic = pointsOnDifferentEdge.FindBy(a => LoopIdDispatcher.IsWeakId(a.EleLoopId)).DivideBy(a => pointToLeft[a]);
+            var allDifferentWeakPointListToLeft = allDifferentWeakPointDic[true];
+            for (int i = 0; i < allDifferentWeakPointListToLeft.Count; i++) {
+                var target = allDifferentWeakPointListToLeft[i];
                 var con = target.Connected;
-                var isTest = pointToLeft[target];
-                res.TrickyAdd(target, GetPopOffset(this, target, con, isTest, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
+                var isToLeft = pointToLeft[target];
+                res.TrickyAdd(target, GetPopOffset(this, target, con, isToLeft, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
             }
 
-            var allSameEdgePointListToRight = allSameEdgePointDic[false];
-            for (int i = allSameEdgePointListToRight.Count - 1; i >= 0; i--) {
-                var target = allSameEdgePointListToRight[i];
+            var allDifferentWeakPointListToRight = allDifferentWeakPointDic[false];
+            for (int i = allDifferentWeakPointListToRight.Count - 1; i >= 0; i--) {
+                var target = allDifferentWeakPointListToRight[i];
                 var con = target.Connected;
-                var isTest = pointToLeft[target];
-                res.TrickyAdd(target, GetPopOffset(this, target, con, isTest, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
+                var isToLeft = pointToLeft[target];
+                res.TrickyAdd(target, GetPopOffset(this, target, con, isToLeft, res, pipeThisEdgePoint, pointToLeft, theSameEdgePoint, useInnerEdge), true);
             }
             //弱力元件处理完毕.
 
@@ -639,12 +635,12 @@ namespace WiringAlgo_2_0.Entity {
             //需要处理的问题,对于偶数的backofffset
             var max = GetOtherEdgeLength(edge, rect) * 0.5f;
             var allCp = popMap.Keys.ToList();
-            bool isTotalEven = false;
+            bool isAnyOverHalf = false;
             foreach (var cp in allCp) {
-                if (popMap[cp] > max) isTotalEven = true;
+                if (popMap[cp] > max) isAnyOverHalf = true;
             }
 
-            if (isTotalEven) {
+            if (isAnyOverHalf) {
                 // Example: 4 points with ElePipeTrueOffset 0.05 need 0.2; with a half-length of
                 // 1.5 they are reset to 0.03, 0.08, 0.13 and 0.18.
                 if (popMap.Count * EngineeringConstant.ElePipeTrueOffset < max) {
@@ -670,13 +666,13 @@ namespace WiringAlgo_2_0.Entity {
         /// returned.
         /// </summary>
         private float GetOtherEdgeLength(AreaRectEdge edge, AreaRect rectToPipe) {
-            var longEdge = rectToPipe.GetLongEdge().Length;
-            var shortEdge = rectToPipe.GetShortEdge().Length;
-            if (Math.Abs(edge.Length - shortEdge) < 0.01f) {
-                return longEdge;
+            var longEdgeLength = rectToPipe.GetLongEdge().Length;
+            var shortEdgeLength = rectToPipe.GetShortEdge().Length;
+            if (Math.Abs(edge.Length - shortEdgeLength) < 0.01f) {
+                return longEdgeLength;
             }
             else {
-                return shortEdge;
+                return shortEdgeLength;
             }
         }
 
@@ -739,19 +735,19 @@ namespace WiringAlgo_2_0.Entity {
                 // two feet on this edge, so points outside that span do not raise the offset.
                 thisSide = thisSide.FindBy(a => Geometric.IsPointAlmostOnSegment(thisPHoverPoint, endPHoverPoint, 0.1f, a.PointPosition)); //解除死锁的机会.
 
-                var eraseFromForbid = new List<ConnectPoint>();
-                eraseFromForbid.AppendNoDup(forbidPoints);
-                eraseFromForbid.AppendNoDup(thisSide);
-                eraseFromForbid = eraseFromForbid.GetListIntersection(offsetMap.Keys.ToList());
-                var pairTheType = new Dictionary<TheType, float>();
+                var blockingPoints = new List<ConnectPoint>();
+                blockingPoints.AppendNoDup(forbidPoints);
+                blockingPoints.AppendNoDup(thisSide);
+                blockingPoints = blockingPoints.GetListIntersection(offsetMap.Keys.ToList());
+                var maxOffsetOfType = new Dictionary<TheType, float>();
                 var oppositeType = new List<TheType>();
-                for (int i = 0; i < eraseFromForbid.Count; i++) {
-                    var theType = eraseFromForbid[i].GetTheType();
-                    var pairThisTypeMaxValue = pairTheType.SaveGet(theType);
+                for (int i = 0; i < blockingPoints.Count; i++) {
+                    var theType = blockingPoints[i].GetTheType();
+                    var pairThisTypeMaxValue = maxOffsetOfType.SaveGet(theType);
                     // The ContainsKey check makes sure the first point of a type is stored even
                     // when its offset is not above the default that SaveGet returns.
-                    if (offsetMap.SaveGet(eraseFromForbid[i]) > pairThisTypeMaxValue || !pairTheType.ContainsKey(theType)) {
-                        pairTheType.TrickyAdd(theType, offsetMap.SaveGet(eraseFromForbid[i]), true);
+                    if (offsetMap.SaveGet(blockingPoints[i]) > pairThisTypeMaxValue || !maxOffsetOfType.ContainsKey(theType)) {
+                        maxOffsetOfType.TrickyAdd(theType, offsetMap.SaveGet(blockingPoints[i]), true);
                         oppositeType.AddNoDup(theType);
                     }
                 }
@@ -759,15 +755,15 @@ namespace WiringAlgo_2_0.Entity {
                 var selfTheType = thisP.GetTheType();
                 var final = EngineeringConstant.MinWorkingOffset;
                 for (int i = 0; i < oppositeType.Count; i++) {
-                    pairTheType[oppositeType[i]] += DistanceOffset.DefaultMapping[selfTheType][oppositeType[i]];
-                    if (pairTheType[oppositeType[i]] > final) final = pairTheType[oppositeType[i]];
+                    maxOffsetOfType[oppositeType[i]] += DistanceOffset.DefaultMapping[selfTheType][oppositeType[i]];
+                    if (maxOffsetOfType[oppositeType[i]] > final) final = maxOffsetOfType[oppositeType[i]];
                 }
 
                 // Checks every placed point, largest offset first, whose link projects onto a span
                 // that holds the foot of thisP or of its partner; each such overlap adds the type
                 // spacing on top of that point's offset.
-                var pointsOnThisEdgeOppositeSide = pointFromLeftToRight.FindBy(a => offsetMap.ContainsKey(a)).OrderByDescending(a => offsetMap.SaveGet(a)).ToList();
-                foreach (var pointToCount in pointsOnThisEdgeOppositeSide) {
+                var placedPointsByOffset = pointFromLeftToRight.FindBy(a => offsetMap.ContainsKey(a)).OrderByDescending(a => offsetMap.SaveGet(a)).ToList();
+                foreach (var pointToCount in placedPointsByOffset) {
                     // GetHoverPointOnSegment returns default(Vector3) for a point whose foot falls
                     // outside the edge, and that value then takes part in these span checks.
                     var hoverPointOfPointToCountStart = onEdge.GetHoverPointOnSegment(pointToCount.PointPosition);
