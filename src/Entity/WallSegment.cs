@@ -46,12 +46,12 @@ namespace WiringAlgo_2_0.Entity
             // AreaOnSide builds a new list on every call, so removing the area here never touches
             // OnWallLeftArea or OnWallRightArea. After the removal, index 0 is the area on the
             // other side of the wall. If the wall has no second area, this index throws.
-            List<Area> remainder_ = AreaOnSide;
-            remainder_.Remove(forceArea);
-            EntityBase befForceEntity = remainder_[0].CloseConnecter.SaveGet(TheType.ForceElePipe);
-            List<Area> remainder = AreaOnSide;
-            remainder.Remove(weakArea);
-            EntityBase befWeakEntity = remainder[0].CloseConnecter.SaveGet(TheType.WeakElePipe);
+            List<Area> forceRemainder = AreaOnSide;
+            forceRemainder.Remove(forceArea);
+            EntityBase befForceEntity = forceRemainder[0].CloseConnecter.SaveGet(TheType.ForceElePipe);
+            List<Area> weakRemainder = AreaOnSide;
+            weakRemainder.Remove(weakArea);
+            EntityBase befWeakEntity = weakRemainder[0].CloseConnecter.SaveGet(TheType.WeakElePipe);
 
             // If both counts are zero, both single layouts run with a count of zero.
             if (forceCount == 0 || weakCount == 0)
@@ -127,16 +127,16 @@ namespace WiringAlgo_2_0.Entity
                     forceStart = start + safeDir * safeDis;
                 }
 
-                var points = PointSequenceUtility.GeneratePointsToward(forceStart, safeDir, pipeOffset, forceCount);
+                var forcePoints = PointSequenceUtility.GeneratePointsToward(forceStart, safeDir, pipeOffset, forceCount);
                 // The three flags are combined with XOR, so flipping any one of them flips the
                 // order. Two flips cancel out. The result decides whether the points run from the
                 // wall end inward, or in the reverse order.
-                if ((forceBefIsStart != forceBefIsRight) != forceIsTowardArea) { points.Reverse(); }
-                PointsOnEntity.TrickyAdd(TheType.ForceElePipe, points);
+                if ((forceBefIsStart != forceBefIsRight) != forceIsTowardArea) { forcePoints.Reverse(); }
+                PointsOnEntity.TrickyAdd(TheType.ForceElePipe, forcePoints);
 
-                var points2 = PointSequenceUtility.GeneratePointsToward(weakStart, safeDir, pipeOffset, weakCount);
-                if ((weakBefIsStart != weakBefIsRight) != weakIsTowardArea) { points2.Reverse(); }
-                PointsOnEntity.TrickyAdd(TheType.WeakElePipe, points2);
+                var weakPoints = PointSequenceUtility.GeneratePointsToward(weakStart, safeDir, pipeOffset, weakCount);
+                if ((weakBefIsStart != weakBefIsRight) != weakIsTowardArea) { weakPoints.Reverse(); }
+                PointsOnEntity.TrickyAdd(TheType.WeakElePipe, weakPoints);
             }
             else
             {
@@ -148,9 +148,9 @@ namespace WiringAlgo_2_0.Entity
         // 强电弱电统一接口
         private void InitPointsOnEntity_Single(Area area, TheType type, int count)
         {
-            List<Area> remainderWall = AreaOnSide;
-            remainderWall.Remove(area);
-            Area befArea = remainderWall[0];
+            List<Area> remainder = AreaOnSide;
+            remainder.Remove(area);
+            Area befArea = remainder[0];
             EntityBase befEntity = befArea.CloseConnecter.SaveGet(type);
             // The layout needs a connector in the area on the other side. Without one there is no
             // end to measure from, so this aborts.
@@ -168,8 +168,7 @@ namespace WiringAlgo_2_0.Entity
             var safeDir = -(isStart ? (WallStartPoint - WallEndPoint) : (WallEndPoint - WallStartPoint)).normalized;
             start += safeDir * EngineeringConstant.WallPipeGoThroughSideSafeOffset;
             var pipeOffset = EngineeringConstant.EleElvPipeOffset + EngineeringConstant.EleElvPipeR;
-            var points = PointSequenceUtility.GeneratePointsToward(start, safeDir, pipeOffset, count);
-            PointsOnEntity.Add(type, points);
+            PointsOnEntity.Add(type, PointSequenceUtility.GeneratePointsToward(start, safeDir, pipeOffset, count));
         }
 
         /// <summary>
@@ -369,16 +368,14 @@ namespace WiringAlgo_2_0.Entity
             if (LastLeftOffset.Equals(0f)) { LastLeftOffset = Thickness * 0.5f; }
             // Each call stacks one more spacing onto the running offset. Calling it twice for the
             // same type moves the side outward twice.
-            var lastLeftOffset = LastLeftOffset + DistanceOffset.DefaultMapping[LastLeftType][nextType];
-            LastLeftOffset = lastLeftOffset;
+            LastLeftOffset += DistanceOffset.DefaultMapping[LastLeftType][nextType];
             LastLeftType = nextType;
         }
 
         public void SetRightType(TheType nextType)
         {
             if (LastRightOffset.Equals(0f)) { LastRightOffset = Thickness * 0.5f; }
-            var lastRightOffset = LastRightOffset + DistanceOffset.DefaultMapping[LastRightType][nextType];
-            LastRightOffset = lastRightOffset;
+            LastRightOffset += DistanceOffset.DefaultMapping[LastRightType][nextType];
             LastRightType = nextType;
         }
 
@@ -427,7 +424,7 @@ namespace WiringAlgo_2_0.Entity
             get
             {
                 var wallDir = (Points[1] - Points[0]).normalized;
-                var offsetDir = (QuaternionUtility.Euler(0, 90, 0) * wallDir);
+                var offsetDir = (GeometricConstant.TurnRight * wallDir);
                 // A thickness of 0 falls back to 0.24, so the rectangle never collapses to a line.
                 // For thickness 0.2 each corner sits 0.1 off the centre line.
                 return new List<Vector3>() { Points[0] + offsetDir * 0.5f * (Thickness.Equals(0f) ? 0.24f : Thickness),
@@ -838,13 +835,13 @@ namespace WiringAlgo_2_0.Entity
 
         public bool IsPointOnWallLeft(Vector3 p)
         {
-            var dir2 = this.WallDir;
-            var dir1 = p - WallStartPoint;
-            dir1.y = 0f;
+            var wallDir = this.WallDir;
+            var toPoint = p - WallStartPoint;
+            toPoint.y = 0f;
             // In Unity's left-handed axes, a negative y of the cross product means left. For
             // example, with WallDir (1,0,0) and p 1 unit along +z from the start, the cross
             // product is (0,-1,0), so the point is on the left.
-            return Vector3.Cross(dir2, dir1).y < 0f;
+            return Vector3.Cross(wallDir, toPoint).y < 0f;
         }
 
         public bool IsCross(Vector3 a, Vector3 b)

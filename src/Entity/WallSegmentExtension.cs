@@ -369,7 +369,6 @@ namespace WiringAlgo_2_0.Entity
         {
             //如果并行墙存在最近的墙,且存在用水设施,那么返回真,否则返回假
             Vector3 dir = wall.WallDir;
-            List<WallSegment> temp = new List<WallSegment>() { wall };
             for (int i = 0; i < wall.ConnectedWall.Count; i++)
             {
                 if (wall.ConnectedWall[i].WallDir.IsDirParallel(dir, 3f))
@@ -378,7 +377,6 @@ namespace WiringAlgo_2_0.Entity
                     {
                         return true;
                     }
-                    temp.AddNoDup(wall.ConnectedWall[i]);
                 }
             }
 
@@ -424,11 +422,11 @@ namespace WiringAlgo_2_0.Entity
         /// A missing left area yields false instead of throwing. The same pattern applies to the
         /// other left and right area helpers.
         /// </summary>
-        public static bool WallLeftAreaHaveCold(this WallSegment wall, List<EndEntity> conectned)
+        public static bool WallLeftAreaHaveCold(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallLeftArea != null)
             {
-                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count > 0;
+                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count > 0;
             }
             else
             {
@@ -436,11 +434,11 @@ namespace WiringAlgo_2_0.Entity
             }
         }
 
-        public static bool WallLeftAreaHaveHot(this WallSegment wall, List<EndEntity> conectned)
+        public static bool WallLeftAreaHaveHot(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallLeftArea != null)
             {
-                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count > 0;
+                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count > 0;
             }
             else
             {
@@ -451,23 +449,23 @@ namespace WiringAlgo_2_0.Entity
         /// <summary>
         /// Returns 0 when the left side has no area.
         /// </summary>
-        public static float WallLeftAreaColdCount(this WallSegment wall, List<EndEntity> conectned)
+        public static float WallLeftAreaColdCount(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallLeftArea != null)
             {
 
-                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count;
+                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count;
             }
 
             return 0;
         }
 
-        public static float WallLeftAreaHotCount(this WallSegment wall, List<EndEntity> conectned)
+        public static float WallLeftAreaHotCount(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallLeftArea != null)
             {
 
-                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count;
+                return wall.OnWallLeftArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count;
             }
 
             return 0;
@@ -503,11 +501,11 @@ namespace WiringAlgo_2_0.Entity
             return wall.OnWallRightArea != null && wall.OnWallRightArea.Type == AreaType.PublicArea;
         }
 
-        public static bool WallRightAreaHaveCold(this WallSegment wall, List<EndEntity> conectned)
+        public static bool WallRightAreaHaveCold(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallRightArea != null)
             {
-                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count > 0;
+                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count > 0;
             }
             else
             {
@@ -515,11 +513,11 @@ namespace WiringAlgo_2_0.Entity
             }
         }
 
-        public static bool WallRightAreaHaveHot(this WallSegment wall, List<EndEntity> conectned)
+        public static bool WallRightAreaHaveHot(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallRightArea != null)
             {
-                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count > 0;
+                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count > 0;
             }
             else
             {
@@ -527,23 +525,23 @@ namespace WiringAlgo_2_0.Entity
             }
         }
 
-        public static float WallRightAreaColdCount(this WallSegment wall, List<EndEntity> conectned)
+        public static float WallRightAreaColdCount(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallRightArea != null)
             {
 
-                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count;
+                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && !(a as WaterEntityBase).IsHot).Count;
             }
 
             return 0;
         }
 
-        public static float WallRightAreaHotCount(this WallSegment wall, List<EndEntity> conectned)
+        public static float WallRightAreaHotCount(this WallSegment wall, List<EndEntity> concerned)
         {
             if (wall.OnWallRightArea != null)
             {
 
-                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(conectned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count;
+                return wall.OnWallRightArea.InAreaEndEntities.GetListIntersection(concerned).FindBy(a => a is WaterEntityBase && (a as WaterEntityBase).IsHot).Count;
             }
 
             return 0;
@@ -688,12 +686,12 @@ namespace WiringAlgo_2_0.Entity
             {
                 // End neighbours come first and start neighbours are appended without duplicates.
                 // A wall joined at both ends therefore appears once.
-                List<WallSegment> wallAtStart = new List<WallSegment>(walls[i].WallAtEnd.ToArray());
-                wallAtStart.AppendNoDup(walls[i].WallAtStart);
+                List<WallSegment> connectedWalls = new List<WallSegment>(walls[i].WallAtEnd.ToArray());
+                connectedWalls.AppendNoDup(walls[i].WallAtStart);
                 // Drops neighbours outside the given set, so the map describes only the subgraph
                 // that was passed in.
-                wallAtStart = wallAtStart.GetListIntersection(walls);
-                result.Add(walls[i], wallAtStart);
+                connectedWalls = connectedWalls.GetListIntersection(walls);
+                result.Add(walls[i], connectedWalls);
             }
 
             return result;
