@@ -104,8 +104,7 @@ namespace WiringAlgo_2_0.Entity
             // Force and weak boxes both give a 0 offset, so only other boxes move down by
             // BaseBoxCenterOffset.
             Vector3 basePosition = Position + DownDir.normalized * (IsForceBox ? 0f : IsWeakBox ? 0f : EngineeringConstant.BaseBoxCenterOffset);
-            float width = EngineeringConstant.ElePipeTrueOffset;
-            List<Vector3> points = PointSequenceUtility.GeneratePointsWithCenter(basePosition, LeftDir, width, count);
+            List<Vector3> points = PointSequenceUtility.GeneratePointsWithCenter(basePosition, LeftDir, EngineeringConstant.ElePipeTrueOffset, count);
             // Dictionary.Add throws if the type is already present, so each pipe type may be set
             // up only once per box.
             PointsOnEntity.Add(type, points);
@@ -174,25 +173,25 @@ namespace WiringAlgo_2_0.Entity
 
             float inteval = EngineeringConstant.BaseBoxCenterOffset;
 
-            Vector3 ingerFront = Position + UpDir.normalized * inteval;
-            Vector3 ingerBack = Position + DownDir.normalized * inteval;
-            Vector3 ingerLeft = Position + LeftDir.normalized * inteval;
-            Vector3 ingerRight = Position + RightDir.normalized * inteval;
+            Vector3 upSideCenter = Position + UpDir.normalized * inteval;
+            Vector3 downSideCenter = Position + DownDir.normalized * inteval;
+            Vector3 leftSideCenter = Position + LeftDir.normalized * inteval;
+            Vector3 rightSideCenter = Position + RightDir.normalized * inteval;
 
             float r = EngineeringConstant.EleElvPipeR + EngineeringConstant.BaseBoxPipeOffset;
 
             // Each side has two points spaced by pipe radius plus offset, centred on a spot
             // BaseBoxCenterOffset from the box centre. Available points are built again as
             // separate lists so that using a point does not change ConnectPoints.
-            ConnectPoints[Index.BaseBoxUp] = PointSequenceUtility.GeneratePointsWithCenter(ingerFront, LeftDir, r, 2);
-            ConnectPoints[Index.BaseBoxDown] = PointSequenceUtility.GeneratePointsWithCenter(ingerBack, LeftDir, r, 2);
-            ConnectPoints[Index.BaseBoxLeft] = PointSequenceUtility.GeneratePointsWithCenter(ingerLeft, UpDir, r, 2);
-            ConnectPoints[Index.BaseBoxRight] = PointSequenceUtility.GeneratePointsWithCenter(ingerRight, UpDir, r, 2);
+            ConnectPoints[Index.BaseBoxUp] = PointSequenceUtility.GeneratePointsWithCenter(upSideCenter, LeftDir, r, 2);
+            ConnectPoints[Index.BaseBoxDown] = PointSequenceUtility.GeneratePointsWithCenter(downSideCenter, LeftDir, r, 2);
+            ConnectPoints[Index.BaseBoxLeft] = PointSequenceUtility.GeneratePointsWithCenter(leftSideCenter, UpDir, r, 2);
+            ConnectPoints[Index.BaseBoxRight] = PointSequenceUtility.GeneratePointsWithCenter(rightSideCenter, UpDir, r, 2);
 
-            AvailablePoints[Index.BaseBoxUp] = PointSequenceUtility.GeneratePointsWithCenter(ingerFront, LeftDir, r, 2);
-            AvailablePoints[Index.BaseBoxDown] = PointSequenceUtility.GeneratePointsWithCenter(ingerBack, LeftDir, r, 2);
-            AvailablePoints[Index.BaseBoxLeft] = PointSequenceUtility.GeneratePointsWithCenter(ingerLeft, UpDir, r, 2);
-            AvailablePoints[Index.BaseBoxRight] = PointSequenceUtility.GeneratePointsWithCenter(ingerRight, UpDir, r, 2);
+            AvailablePoints[Index.BaseBoxUp] = PointSequenceUtility.GeneratePointsWithCenter(upSideCenter, LeftDir, r, 2);
+            AvailablePoints[Index.BaseBoxDown] = PointSequenceUtility.GeneratePointsWithCenter(downSideCenter, LeftDir, r, 2);
+            AvailablePoints[Index.BaseBoxLeft] = PointSequenceUtility.GeneratePointsWithCenter(leftSideCenter, UpDir, r, 2);
+            AvailablePoints[Index.BaseBoxRight] = PointSequenceUtility.GeneratePointsWithCenter(rightSideCenter, UpDir, r, 2);
 
             List<Vector3> connectPoints = new List<Vector3>();
             for (int i = 0; i < ConnectPoints.Count; i++)
@@ -302,8 +301,7 @@ namespace WiringAlgo_2_0.Entity
         /// <param name="json"></param>
         public override void FromJson(string json)
         {
-            var data = JsonMapper.ToObject(json);
-            FromJsonData(data);
+            FromJsonData(JsonMapper.ToObject(json));
         }
         /// <summary>
         /// Width, height, type list and power are required; a missing key throws. Other keys are
@@ -349,42 +347,35 @@ namespace WiringAlgo_2_0.Entity
             }
             if (data.Keys.Contains(ControlLightGroupIdKey) && data[ControlLightGroupIdKey] != null)
             {
-                var value_get = JsonMapper.ToObject(data[ControlLightGroupIdKey].ToJson());
                 // Null entries keep their slot, and the array keeps at least the four slots the
                 // field starts with (UpdateSwitchGroupLoop reads slots 0 to 3).
-                ControlLightGroupId = value_get.ToObjectList(a => (a != null && a.ToString() != "null") ? a.ToString() : null).ToArray();
+                ControlLightGroupId = JsonMapper.ToObject(data[ControlLightGroupIdKey].ToJson()).ToObjectList(a => (a != null && a.ToString() != "null") ? a.ToString() : null).ToArray();
                 Array.Resize(ref ControlLightGroupId, Math.Max(4, ControlLightGroupId.Length));
             }
             if (data.Keys.Contains(SwitchGroupKey) && data[SwitchGroupKey] != null)
             {
-                var value_get = JsonMapper.ToObject(data[SwitchGroupKey].ToJson());
-                SwitchGroupId = value_get.ToObjectList(a => (a != null && a.ToString() != "null") ? a.ToString() : null).ToArray();
+                SwitchGroupId = JsonMapper.ToObject(data[SwitchGroupKey].ToJson()).ToObjectList(a => (a != null && a.ToString() != "null") ? a.ToString() : null).ToArray();
                 Array.Resize(ref SwitchGroupId, Math.Max(4, SwitchGroupId.Length));
             }
             if (data.Keys.Contains(IsHiddenKey) && data[IsHiddenKey] != null)
             {
-                var value = data[IsHiddenKey].ToString();
-                IsHidden = Convert.ToBoolean(value);
+                IsHidden = Convert.ToBoolean(data[IsHiddenKey].ToString());
             }
             if (data.Keys.Contains(DontCountKey) && data[DontCountKey] != null)
             {
-                var value = data[DontCountKey].ToString();
-                DontCount = Convert.ToBoolean(value);
+                DontCount = Convert.ToBoolean(data[DontCountKey].ToString());
             }
             if (data.Keys.Contains(LightDontUsePVCKey) && data[LightDontUsePVCKey] != null)
             {
-                var value = data[LightDontUsePVCKey].ToString();
-                LightDontUsePVC = Convert.ToBoolean(value);
+                LightDontUsePVC = Convert.ToBoolean(data[LightDontUsePVCKey].ToString());
             }
             if (data.Keys.Contains(CustomLoopIdKey) && data[CustomLoopIdKey] != null)
             {
-                var value = data[CustomLoopIdKey].ToString();
-                CustomLoopId = Convert.ToInt32(value);
+                CustomLoopId = Convert.ToInt32(data[CustomLoopIdKey].ToString());
             }
             if (data.Keys.Contains(CustomLoopIndexKey) && data[CustomLoopIndexKey] != null)
             {
-                var value = data[CustomLoopIndexKey].ToString();
-                CustomLoopIndex = Convert.ToInt32(value);
+                CustomLoopIndex = Convert.ToInt32(data[CustomLoopIndexKey].ToString());
             }
         }
         /// <summary>
@@ -411,9 +402,9 @@ namespace WiringAlgo_2_0.Entity
             data["SpecialMark"] = SpecialMark;
             data["LoopType"] = (int)GenerateLoopType;
             data["CoverProtectedAgainstSplashingWater"] = CoverProtectedAgainstSplashingWater;
-            data[LightGroupIdKey] = LightGroupId == null ? "null" : LightGroupId.ToString();
-            data[ControlLightGroupIdKey] = ControlLightGroupId.ToList().ToJsonData(a => (a == null) ? "null" : a.ToString());
-            data[SwitchGroupKey] = SwitchGroupId.ToList().ToJsonData(a => (a == null) ? "null" : a.ToString());
+            data[LightGroupIdKey] = LightGroupId == null ? "null" : LightGroupId;
+            data[ControlLightGroupIdKey] = ControlLightGroupId.ToList().ToJsonData(a => (a == null) ? "null" : a);
+            data[SwitchGroupKey] = SwitchGroupId.ToList().ToJsonData(a => (a == null) ? "null" : a);
             data[IsHiddenKey] = IsHidden;
             data[DontCountKey] = DontCount;
             data[LightDontUsePVCKey] = LightDontUsePVC;
@@ -471,20 +462,14 @@ namespace WiringAlgo_2_0.Entity
 
             bool hasEntityOnRight = false;
             bool hasEntityOnLeft = false;
-            Vector3 center = GetCenter();
-            Vector3 torward = ForwardDir;
+            Vector3 forward = ForwardDir;
 
 
-            List<Vector3> workingPoint = new List<Vector3>();
-            for (int i = 0; i < UsedPoints.Count; i++)
-            {
-                workingPoint.AppendNoDup(UsedPoints[i]);
-            }
             for (int i = 0; i < allEntity.Count; i++)
             {
                 // The sign of the cross product's y tells which side of ForwardDir the device lies
                 // on. A device exactly ahead or behind gives 0 and counts as left.
-                if (Vector3.Cross(torward, allEntity[i].SimplePosition - this.SimplePosition).y > 0)
+                if (Vector3.Cross(forward, allEntity[i].SimplePosition - this.SimplePosition).y > 0)
                 {
                     hasEntityOnRight = true;
                 }
@@ -500,7 +485,7 @@ namespace WiringAlgo_2_0.Entity
             // With devices on both sides, or an empty list, layers are used in height order
             // instead.
             bool entityOnOneSide = hasEntityOnLeft != hasEntityOnRight;
-            List<List<Vector3>> considerPoint = new List<List<Vector3>>();
+            List<List<Vector3>> considerPoint;
             if (entityOnOneSide)
             {
                 if (hasEntityOnRight)
@@ -593,21 +578,21 @@ namespace WiringAlgo_2_0.Entity
 
                 // The device nearest to any point in the result, measured on the XZ plane, and the
                 // result point farthest from it.
-                EntityBase closestToCenter_1 = allEntity.FindClosestPoint(result, (a, b) => a.SimplePosition.XZDistance(b));
-                Vector3 toCenter_1 = result.FindFarestPoint(closestToCenter_1, (a, b) => a.XZDistance(b.SimplePosition));
+                EntityBase closestEntity = allEntity.FindClosestPoint(result, (a, b) => a.SimplePosition.XZDistance(b));
+                Vector3 pointToRemove = result.FindFarestPoint(closestEntity, (a, b) => a.XZDistance(b.SimplePosition));
                 for (int i = considerPoint.Count - 1; i >= 0; i--)
                 {
                     if (considerPoint[i].Count == 0)
                     {
                         continue;
                     }
-                    toCenter_1 = considerPoint[i].FindFarestPoint(closestToCenter_1, (a, b) => a.XZDistance(b.SimplePosition));
-                    if (result.Contains(toCenter_1))
+                    pointToRemove = considerPoint[i].FindFarestPoint(closestEntity, (a, b) => a.XZDistance(b.SimplePosition));
+                    if (result.Contains(pointToRemove))
                     {
                         break;
                     }
                 }
-                result.Remove(toCenter_1);
+                result.Remove(pointToRemove);
             }
 
 

@@ -139,22 +139,22 @@ namespace WiringAlgo_2_0.Entity
             }
             
 
-            bool isWallStart1 = Geometric.IsOnRight(this.OnWall.WallStartPoint,this.OnWall.WallEndPoint, sp_1);
-            bool isWallStart2 = Geometric.IsOnRight(this.OnWall.WallStartPoint,this.OnWall.WallEndPoint, sp_2);
+            bool isOnWallRight1 = Geometric.IsOnRight(this.OnWall.WallStartPoint,this.OnWall.WallEndPoint, sp_1);
+            bool isOnWallRight2 = Geometric.IsOnRight(this.OnWall.WallStartPoint,this.OnWall.WallEndPoint, sp_2);
 
             bool isOnLineOnWall1 = Geometric.AlmostOnLine(this.OnWall.WallStartPoint, this.OnWall.WallEndPoint, this.OnWall.Thickness * 0.5f, sp_1);
             bool isOnLineOnWall2 = Geometric.AlmostOnLine(this.OnWall.WallStartPoint, this.OnWall.WallEndPoint, this.OnWall.Thickness * 0.5f, sp_2);
 
-            Vector3 days_1 = (this.GetForwardDirTowardArea(forceArea)).normalized;
-            Vector3 days_2 = (this.GetForwardDirTowardArea(weakArea)).normalized;
+            Vector3 forceAreaDir = (this.GetForwardDirTowardArea(forceArea)).normalized;
+            Vector3 weakAreaDir = (this.GetForwardDirTowardArea(weakArea)).normalized;
 
-            bool sameDir1 = Geometric.IsDirSame((sp_1 - this.Position).normalized, days_1,90);
-            bool sameDir2 = Geometric.IsDirSame((sp_2 - this.Position).normalized, days_2,90);
+            bool sameDir1 = Geometric.IsDirSame((sp_1 - this.Position).normalized, forceAreaDir,90);
+            bool sameDir2 = Geometric.IsDirSame((sp_2 - this.Position).normalized, weakAreaDir,90);
             //只有二者在同一侧时才算
             if (isForceGoThroughAtStart == isWeakGoThroughAtStart)
             {
-                float distToStart_1Min = Mathf.Min(sp_1.XZDistance(this.SidePointToStart),sp_1.XZDistance(this.SidePointToEnd));
-                float distToStart_2Min = Mathf.Min(sp_2.XZDistance(this.SidePointToStart), sp_2.XZDistance(this.SidePointToEnd));
+                float minDistToDoorEnd1 = Mathf.Min(sp_1.XZDistance(this.SidePointToStart),sp_1.XZDistance(this.SidePointToEnd));
+                float minDistToDoorEnd2 = Mathf.Min(sp_2.XZDistance(this.SidePointToStart), sp_2.XZDistance(this.SidePointToEnd));
 
                 Vector3 center = isForceGoThroughAtStart ? this.SidePointToStart : this.SidePointToEnd;
                 // This points from the chosen door end toward the matching wall end, so the points
@@ -175,7 +175,7 @@ namespace WiringAlgo_2_0.Entity
                 // type plus one radius and the safety distance. Example: with an offset of 0.05, a
                 // radius of 0.01, a safety distance of 0.02 and forceCount 3, weak starts
                 // 3*0.05+0.01+0.02 = 0.18 from the centre.
-                if (distToStart_1Min < distToStart_2Min)
+                if (minDistToDoorEnd1 < minDistToDoorEnd2)
                 {
                     startPoint1 = center;
                     float distOffset = forceCount * offset + EngineeringConstant.EleElvPipeR + EngineeringConstant.EleElvSaveDistance;
@@ -192,7 +192,7 @@ namespace WiringAlgo_2_0.Entity
                 // point lies right of the wall" and "previous point faces toward the area"
                 // disagrees. The exception is a previous point lying within half the wall
                 // thickness of the wall line, where the order is always kept.
-                if((((isForceGoThroughAtStart != isWallStart1)) != sameDir1) && !isOnLineOnWall1)
+                if((((isForceGoThroughAtStart != isOnWallRight1)) != sameDir1) && !isOnLineOnWall1)
                 {
                     points1.Reverse();
                 }
@@ -201,7 +201,7 @@ namespace WiringAlgo_2_0.Entity
                 this.PointsOnEntity.TrickyAdd(TheType.ForceElePipe, points1, true);
  
                 List<Vector3> points2 = PointSequenceUtility.GeneratePointsToward(startPoint2, dir, offset, weakCount);
-                if (((isWeakGoThroughAtStart != isWallStart2) != sameDir2) && !isOnLineOnWall2)
+                if (((isWeakGoThroughAtStart != isOnWallRight2) != sameDir2) && !isOnLineOnWall2)
                 {
                     points2.Reverse();
                 }
@@ -231,7 +231,7 @@ namespace WiringAlgo_2_0.Entity
             }
 
             Vector3 sp_1 = lastEntity.SimplePosition;
-            bool isWallStart1 = Geometric.IsOnRight(this.OnWall.WallStartPoint, this.OnWall.WallEndPoint, sp_1);
+            bool isOnWallRight = Geometric.IsOnRight(this.OnWall.WallStartPoint, this.OnWall.WallEndPoint, sp_1);
 
             bool isGoThroughAtStart;
             if (this.EleThroughOnSideMap == null || !this.EleThroughOnSideMap.ContainsKey(type))
@@ -249,15 +249,15 @@ namespace WiringAlgo_2_0.Entity
 
             centerOfPoints += dir * EngineeringConstant.DoorPipeGoThroughSideSafeOffset;
 
-            Vector3 days_1 = (this.GetForwardDirTowardArea(area)).normalized;
+            Vector3 areaDir = (this.GetForwardDirTowardArea(area)).normalized;
 
-            bool sameDir1 = Geometric.IsDirSame((sp_1 - this.Position).normalized, days_1,90);
+            bool sameDir1 = Geometric.IsDirSame((sp_1 - this.Position).normalized, areaDir,90);
 
             float offset = EngineeringConstant.EleElvPipeOffset + EngineeringConstant.EleElvPipeR;
             List<Vector3> points1 = PointSequenceUtility.GeneratePointsToward(centerOfPoints,dir, offset, count);
             // This uses the same reversal rule as the combined layout, without the on-wall-line
             // exception.
-            if( (isGoThroughAtStart != isWallStart1) != sameDir1)
+            if( (isGoThroughAtStart != isOnWallRight) != sameDir1)
             {
                 points1.Reverse();
             }
@@ -330,7 +330,7 @@ namespace WiringAlgo_2_0.Entity
         private OnSideType InitEleThroughOnSide_AtStart(IConnecter lastConnecter)
         {
             Vector3 center = (lastConnecter as EntityBase).SimplePosition;
-            WallSegment OnWall = (lastConnecter as EntityBase).BaseOnWall;
+            WallSegment lastWall = (lastConnecter as EntityBase).BaseOnWall;
 
             float offset = 1f;
             if (lastConnecter is Door) {
@@ -341,14 +341,14 @@ namespace WiringAlgo_2_0.Entity
                 offset = (lastConnecter as WallSegment).LogicLength * 0.5f;
             }
 
-            center += (OnWall.WallStartPoint - OnWall.WallEndPoint).normalized * offset;
+            center += (lastWall.WallStartPoint - lastWall.WallEndPoint).normalized * offset;
             return (center.XZDistance(this.SidePointToStart) < center.XZDistance(this.SidePointToEnd)) ? OnSideType.AtStartOrA : OnSideType.AtEndOrB;
         }
 
         private OnSideType InitEleThroughOnSide_AtEnd(IConnecter lastConnecter)
         {
             Vector3 center = (lastConnecter as EntityBase).SimplePosition;
-            WallSegment OnWall = (lastConnecter as EntityBase).BaseOnWall;
+            WallSegment lastWall = (lastConnecter as EntityBase).BaseOnWall;
 
             float offset = 1f;
             if (lastConnecter is Door)
@@ -360,7 +360,7 @@ namespace WiringAlgo_2_0.Entity
                 offset = (lastConnecter as WallSegment).LogicLength * 0.5f;
             }
 
-            center += (OnWall.WallEndPoint - OnWall.WallStartPoint).normalized * offset;
+            center += (lastWall.WallEndPoint - lastWall.WallStartPoint).normalized * offset;
 
             return (center.XZDistance(this.SidePointToStart) < center.XZDistance(this.SidePointToEnd)) ? OnSideType.AtStartOrA : OnSideType.AtEndOrB;
         }
@@ -400,7 +400,7 @@ namespace WiringAlgo_2_0.Entity
             Vector3 rayStart = entityToCheck.GetCenter();
             Vector3 rayEnd = rayStart + targetDir.normalized * length;
 
-            Vector3 widthOffsetDir = QuaternionUtility.Euler(0, 90, 0) * targetDir.normalized;
+            Vector3 widthOffsetDir = GeometricConstant.TurnRight * targetDir.normalized;
             Vector3 widthOffsetVec = widthOffsetDir * width * 0.5f;
             Vector3 sideA_1 = rayStart + widthOffsetVec;
             Vector3 sideA_2 = rayStart - widthOffsetVec;
@@ -556,8 +556,7 @@ namespace WiringAlgo_2_0.Entity
             
         public override void FromJson(string json)
         {
-            JsonData jsonData = LitJson.JsonMapper.ToObject(json);
-            this.FromJsonData(jsonData);
+            this.FromJsonData(JsonMapper.ToObject(json));
         }
 
         /// <summary>

@@ -99,22 +99,22 @@ namespace WiringAlgo_2_0.Entity
 
             // A half-width vector turned 90 degrees about Y, so the run's two long sides sit
             // width/2 either side of its axis.
-            Vector3 distuteLine = QuaternionUtility.Euler(0, 90, 0) * targetDir.normalized * width * 0.5f;
+            Vector3 halfWidthOffset = GeometricConstant.TurnRight * targetDir.normalized * width * 0.5f;
 
             // These four points are the corners of the run rectangle. The "left" pair lies across
             // its start and the "right" pair across its end.
-            Vector3 leftLineStart = epos + distuteLine;
-            Vector3 leftLineEnd = epos - distuteLine;
+            Vector3 leftLineStart = epos + halfWidthOffset;
+            Vector3 leftLineEnd = epos - halfWidthOffset;
 
-            Vector3 rightLineStart = endPoint + distuteLine;
-            Vector3 rightLineEnd = endPoint - distuteLine;
+            Vector3 rightLineStart = endPoint + halfWidthOffset;
+            Vector3 rightLineEnd = endPoint - halfWidthOffset;
 
             //see if the space been blocked
-            var TypeOfWall = entityToCheck.OnWall;
+            var wallSegment = entityToCheck.OnWall;
 
             var bRange = GetBlockRange();
 
-            var boundary = bRange.Center;
+            var blockCenter = bRange.Center;
             // With useSafeDis each half-extent grows by MinWorkingOffset, so a window of
             // half-width 0.5 with an offset of 0.1 blocks out to 0.6.
             float XRange = bRange.XBlockRange + (useSafeDis ? 1 : 0) * EngineeringConstant.MinWorkingOffset;
@@ -126,22 +126,22 @@ namespace WiringAlgo_2_0.Entity
             List<List<Vector3>> travelLineStartAndEnd = new List<List<Vector3>>();
 
             //generate lines
-            if (TypeOfWall.IsWallPlaneXYPlane)
+            if (wallSegment.IsWallPlaneXYPlane)
             {
                 //for xy plane;
-                Vector3 LT = boundary.Clone();
+                Vector3 LT = blockCenter.Clone();
                 LT.x += XRange;
                 LT.y += YRange;
 
-                Vector3 RT = boundary.Clone();
+                Vector3 RT = blockCenter.Clone();
                 RT.x -= XRange;
                 RT.y += YRange;
 
-                Vector3 LB = boundary.Clone();
+                Vector3 LB = blockCenter.Clone();
                 LB.x += XRange;
                 LB.y -= YRange;
 
-                Vector3 RB = boundary.Clone();
+                Vector3 RB = blockCenter.Clone();
                 RB.x -= XRange;
                 RB.y -= YRange;
 
@@ -157,20 +157,20 @@ namespace WiringAlgo_2_0.Entity
             }
             else
             {
-                Vector3 LT = boundary.Clone();
+                Vector3 LT = blockCenter.Clone();
                 // On other walls the face spans Z and Y, which ZYtoXZ maps to x and z.
                 LT.z += ZRange;
                 LT.y += YRange;
 
-                Vector3 RT = boundary.Clone();
+                Vector3 RT = blockCenter.Clone();
                 RT.z -= ZRange;
                 RT.y += YRange;
 
-                Vector3 LB = boundary.Clone();
+                Vector3 LB = blockCenter.Clone();
                 LB.z += ZRange;
                 LB.y -= YRange;
 
-                Vector3 RB = boundary.Clone();
+                Vector3 RB = blockCenter.Clone();
                 RB.z -= ZRange;
                 RB.y -= YRange;
 
@@ -209,21 +209,21 @@ namespace WiringAlgo_2_0.Entity
 
             var h = Height * 0.5f;
 
-            float l, w;
-            var op = this.OnWall.Thickness;
-            l = op * 0.5f;
-            w = Width * 0.5f;
+            float xRange, zRange;
+            var thickness = this.OnWall.Thickness;
+            xRange = thickness * 0.5f;
+            zRange = Width * 0.5f;
 
             // Within a 3 tolerance of the X axis, Width lies along x and the thickness along z.
             // Otherwise the roles are reversed.
             if (this.OnWall.WallDir.IsDirParallel(GeometricConstant.PositiveXDir, 3f))
             {
                 //parallel to x
-                l = Width * 0.5f;
-                w = op * 0.5f;
+                xRange = Width * 0.5f;
+                zRange = thickness * 0.5f;
             }
 
-            return new BlockRange(pos, l, h, w, this);
+            return new BlockRange(pos, xRange, h, zRange, this);
         }
     }
 }
