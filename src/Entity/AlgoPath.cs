@@ -72,8 +72,7 @@ namespace WiringAlgo_2_0.Entity
 
         public virtual void FromJsonData(JsonData data)
         {
-            var v3List = data[PointsKey].ToString();
-            Points = v3List.StringToVector3List();
+            Points = data[PointsKey].ToString().StringToVector3List();
             if (data.Keys.Contains(EntityKey))
             {
                 List<string> entityIds = new List<string>();
@@ -111,7 +110,7 @@ namespace WiringAlgo_2_0.Entity
             // With exactly two points the live list is returned, not a copy.
             if (Points.Count == 2)
                 return Points;
-            Vector3 status1 = default(Vector3), status2 = default(Vector3);
+            Vector3 edgeStart = default(Vector3), edgeEnd = default(Vector3);
             float dis = float.MaxValue;
             for (int i = 0; i < Points.Count - 1; i++)
             {
@@ -119,12 +118,12 @@ namespace WiringAlgo_2_0.Entity
                 if (d < dis && Geometric.IsHover(Points[i], Points[i + 1], point))
                 {
                     dis = d;
-                    status1 = Points[i];
-                    status2 = Points[i + 1];
+                    edgeStart = Points[i];
+                    edgeEnd = Points[i + 1];
                 }
             }
             // If no segment hovers over the point, both returned points are Vector3.zero.
-            return new List<Vector3>() { status1, status2 };
+            return new List<Vector3>() { edgeStart, edgeEnd };
         }
 
         public float GetHoverDis(Vector3 point)

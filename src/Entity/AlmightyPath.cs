@@ -24,9 +24,9 @@ namespace WiringAlgo_2_0.Entity
             if (data.Keys.IsEmptyOrNull()) return;
             if (data.Keys.Contains(R_InsideMapKey))
             {
-                var JD = data[R_InsideMapKey];
+                var insideMapData = data[R_InsideMapKey];
                 // Enum keys and values are stored as their integer values.
-                R_InsideMap = JD.ToDictionary(a => (REnum)Convert.ToInt32(a.ToString()), b => b.ToObjectList(a => (InsideEnum)Convert.ToInt32(a.ToString())));
+                R_InsideMap = insideMapData.ToDictionary(a => (REnum)Convert.ToInt32(a.ToString()), b => b.ToObjectList(a => (InsideEnum)Convert.ToInt32(a.ToString())));
             }
             if (data.Keys.Contains(outPipeTypeKey))
             {

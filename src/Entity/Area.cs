@@ -130,29 +130,29 @@ namespace WiringAlgo_2_0.Entity {
             string points = data[pointsKey].ToString();
             JsonData inAreaEndEntityIds = data[inAreaEndEntityKey];
             JsonData inAreaStructureEntityIds = data[inAreaStructureEntitiesKey];
-            JsonData wallSegmentsAround = data[wallSegmentsAroundKey];
+            JsonData wallSegmentsAroundIds = data[wallSegmentsAroundKey];
             string tileYHeight = data[tileYHeightKey].ToString();
             string groundYHeight = data[groundYHeightKey].ToString();
-            string type2 = data[whatKey].ToString();
+            string whatAreaStr = data[whatKey].ToString();
 
-            AreaType Type1 = (AreaType)Convert.ToInt32(type);
-            WhatArea Type2 = (WhatArea)Convert.ToInt32(type2);
+            AreaType parsedType = (AreaType)Convert.ToInt32(type);
+            WhatArea parsedWhatArea = (WhatArea)Convert.ToInt32(whatAreaStr);
 
-            List<Vector3> Points1 = points.StringToVector3List();
-            List<string> InAreaEndEntityIds1 = inAreaEndEntityIds.ToStringList();
-            List<string> InAreaStructureEntityIds1 = inAreaStructureEntityIds.ToStringList();
-            List<string> WallSegmentsAroundIds1 = wallSegmentsAround.ToStringList();
-            float TileYHeight1 = Convert.ToSingle(tileYHeight);
-            float GroundYHeight1 = Convert.ToSingle(groundYHeight);
+            List<Vector3> parsedPoints = points.StringToVector3List();
+            List<string> parsedEndEntityIds = inAreaEndEntityIds.ToStringList();
+            List<string> parsedStructureEntityIds = inAreaStructureEntityIds.ToStringList();
+            List<string> parsedWallSegmentsAroundIds = wallSegmentsAroundIds.ToStringList();
+            float parsedTileYHeight = Convert.ToSingle(tileYHeight);
+            float parsedGroundYHeight = Convert.ToSingle(groundYHeight);
 
-            Type = Type1;
-            Points = Points1;
-            InAreaEndEntitiesIds = InAreaEndEntityIds1;
-            InAreaStructureEntitiesIds = InAreaStructureEntityIds1;
-            WallSegmentsAroundIds = WallSegmentsAroundIds1;
-            TileYHeight = TileYHeight1;
-            GroundYHeight = GroundYHeight1;
-            WhatArea = Type2;
+            Type = parsedType;
+            Points = parsedPoints;
+            InAreaEndEntitiesIds = parsedEndEntityIds;
+            InAreaStructureEntitiesIds = parsedStructureEntityIds;
+            WallSegmentsAroundIds = parsedWallSegmentsAroundIds;
+            TileYHeight = parsedTileYHeight;
+            GroundYHeight = parsedGroundYHeight;
+            WhatArea = parsedWhatArea;
         }
 
 

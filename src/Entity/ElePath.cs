@@ -74,7 +74,7 @@ namespace WiringAlgo_2_0.Entity
             data["LoopPower"] = LoopPower;
             data["LineType"] = LineTypes.ToJsonData((LineType e) =>
             {
-                return (JsonData)((int)e);
+                return (int)e;
             });
             return data;
         }

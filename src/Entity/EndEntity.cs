@@ -219,14 +219,12 @@ namespace WiringAlgo_2_0.Entity
         {
             base.FromJsonData(data);
             var posStr = data[PosKey].ToString();
-            var wallStr = data[OnWallKey].ToString();
-            var areaStr = data[AreaKey].ToString();
+            var wallId = data[OnWallKey].ToString();
+            var areaId = data[AreaKey].ToString();
             var forwardStr = data[ForwardKey].ToString();
             var downStr = data[DownKey].ToString();
 
             var pos = posStr.StringToVector3();
-            var wallId = wallStr;
-            var areaId = areaStr;
             var forward = forwardStr.StringToVector3();
             var downDir = downStr.StringToVector3();
 

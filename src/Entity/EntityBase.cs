@@ -106,8 +106,8 @@ namespace WiringAlgo_2_0.Entity
                 if (this is BaseBox)
                     return (this as BaseBox).IsForce ? TheType.ForceElePipe : TheType.WeakElePipe;
 
-                if (this is WaterEntity.WaterEntityBase)
-                    return (this as WaterEntity.WaterEntityBase).IsHot ? TheType.HotWaterPipe : TheType.ColdWaterPipe;
+                if (this is WaterEntityBase)
+                    return (this as WaterEntityBase).IsHot ? TheType.HotWaterPipe : TheType.ColdWaterPipe;
                 return TheType.UnKnown;
             }
         }
@@ -135,8 +135,7 @@ namespace WiringAlgo_2_0.Entity
         }
         public virtual void FromJsonData(JsonData data)
         {
-            var id = data[idKey].ToString();
-            Id = id;
+            Id = data[idKey].ToString();
             // Requires the name key. ToJsonData always writes it, with "" for a null Name.
             Name = data[nameKey].ToString();
             if (data.Keys.Contains(loopIdKey))

@@ -81,8 +81,8 @@ namespace WiringAlgo_2_0.Entity
 
         public void ShowAll(float offset = 0)
         { 
-            Vector3 pointA = OnEdge.Center;
-            DebugOutput.ShowString(AllPoint.Count.ToString(), pointA + Vector3.up * offset);
+            Vector3 center = OnEdge.Center;
+            DebugOutput.ShowString(AllPoint.Count.ToString(), center + Vector3.up * offset);
         }
 
         #endregion 

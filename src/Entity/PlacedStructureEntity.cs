@@ -70,7 +70,7 @@ namespace WiringAlgo_2_0.Entity
 
         public override void FromJson(string json)
         {
-            JsonData jsonData = LitJson.JsonMapper.ToObject(json);
+            JsonData jsonData = JsonMapper.ToObject(json);
             this.FromJsonData(jsonData);
         }
 

@@ -26,11 +26,10 @@ namespace WiringAlgo_2_0.Entity
 
         private static T CreateInstance<T>(string className)
         {
-            Type y = Type.GetType(typeof(EndEntity).Namespace + "." + className);
+            Type type = Type.GetType(typeof(EndEntity).Namespace + "." + className);
             // Passing true allows the parameterless constructor to be non-public, such as the
             // internal one below.
-            object o = Activator.CreateInstance(y, true);
-            return (T)o;
+            return (T)Activator.CreateInstance(type, true);
         }
 
         internal StructureEntity() : base() { }

@@ -96,7 +96,7 @@ namespace WiringAlgo_2_0.Entity
 
         public override string ToString()
         {
-            return (Name + " " + PresentPoints.GetCenter()); ;
+            return (Name + " " + PresentPoints.GetCenter());
         }
     }
 }

@@ -110,7 +110,7 @@ namespace WiringAlgo_2_0.Entity
             // Only walls parallel to the edge are considered, so a wall crossing the edge is never
             // returned.
             AllWallsRelated = AllWallsRelated.FindBy(a => a.IsParallelWith(startP, endP));
-            List<WallSegment> result = new List<WallSegment>(); 
+            List<WallSegment> result;
             //1. A模式：边的C点在一个Wall身上，通过CheckWaterPoint寻路出来的边都是留有距离的，作为强制模式来保证寻路条件下必定有边点不在路上
             result = AllWallsRelated.FindBy(a => Geometric.IsHover(startP, endP, a.WallCenterPoint) && Geometric.GetHoverDis(startP, endP, a.WallCenterPoint) < (a.Thickness * 0.5f + DistanceOffset.GetWaterPop(waterType)) * 1.01f);
             if(!result.IsEmptyOrNull())
@@ -144,9 +144,9 @@ namespace WiringAlgo_2_0.Entity
         /// <summary>
         /// When several walls match, the one whose line is closest to the edge start wins.
         /// </summary>
-        private WallSegment GetCloseWall(List<WallSegment> wall, Vector3 checkP)
+        private WallSegment GetCloseWall(List<WallSegment> walls, Vector3 checkP)
         {
-            return DistanceUtility.FindClosestPoint(wall, checkP, (WallSegment segment, Vector3 p) =>
+            return DistanceUtility.FindClosestPoint(walls, checkP, (WallSegment segment, Vector3 p) =>
             {
                 return Geometric.GetHoverDis(segment.WallStartPoint, segment.WallEndPoint, checkP);
             });
