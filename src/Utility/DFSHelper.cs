@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Exceptions;
 using WiringAlgo_2_0.Utility.Extension;
 using UnityEngine;
@@ -28,16 +29,16 @@ namespace WiringAlgo_2_0.Utility {
                 }
             }
             else {
-                List<T> allPoints = new List<T>();
-                int[,] dist = ShortPathPointFinder(connector, GetDistanceBetween, out allPoints);
+                List<T> allPoints;
+                int[,] midPoints = ShortPathPointFinder(connector, GetDistanceBetween, out allPoints);
                 int fromIndex = allPoints.IndexOf(fromP);
                 int toIndex = allPoints.IndexOf(toP);
 
-                if (dist[fromIndex, toIndex].Equals(-1)) {
+                if (midPoints[fromIndex, toIndex].Equals(FixedConstant.Illegal)) {
                     return GetShortPathFromToByDFS(connector, fromP, toP, new List<T>(), GetLength, true);
                 }
                 else {
-                    int middle = dist[fromIndex, toIndex];
+                    int middle = midPoints[fromIndex, toIndex];
 
                     List<T> PathA = GetShortPathFromTo(connector, fromP, allPoints[middle], GetLength, GetDistanceBetween, true);
                     List<T> PathB = GetShortPathFromTo(connector, allPoints[middle], toP, GetLength, GetDistanceBetween, true);
@@ -151,7 +152,6 @@ namespace WiringAlgo_2_0.Utility {
             }
 
             for (int i = 0; i < keyList.Count; i++) {
-                int oriPointIndex = i;
                 List<T> connectTo_i = connector[keyList[i]];
 
                 List<int> connectToIndex = new List<int>();
@@ -161,7 +161,7 @@ namespace WiringAlgo_2_0.Utility {
                 }
 
                 for (int y = 0; y < connectTo_i.Count; y++) {
-                    connecMap[oriPointIndex, connectToIndex[y]] = disCalc(keyList[i], connectTo_i[y]);
+                    connecMap[i, connectToIndex[y]] = disCalc(keyList[i], connectTo_i[y]);
                 }
             }
             return connecMap;
@@ -179,7 +179,7 @@ namespace WiringAlgo_2_0.Utility {
 
             for (int i = 0; i < length; i++) {
                 for (int y = 0; y < length; y++) {
-                    midPoint[i, y] = -1;
+                    midPoint[i, y] = FixedConstant.Illegal;
                 }
             }//init dist
 
@@ -220,11 +220,11 @@ namespace WiringAlgo_2_0.Utility {
 
             while (!visitedUsed.Contains(toP)) {
                 layer ++;
-                List<T> tempvar = new List<T>();
+                List<T> nextLayer = new List<T>();
                 for (int i = 0; i < visitedUsed.Count; i++) {
-                    tempvar.Append(connector[visitedUsed[i]]);
+                    nextLayer.Append(connector[visitedUsed[i]]);
                 }
-                visitedUsed.Append(tempvar);
+                visitedUsed.Append(nextLayer);
             }
 
             return layer;
@@ -290,7 +290,7 @@ namespace WiringAlgo_2_0.Utility {
 
             while (restOfPoints.Count > 0) {
 
-                Vector3 random = restOfPoints[0];;
+                Vector3 random = restOfPoints[0];
 
 
                 List<Vector3> unicomComponent = GetUnicomComponentWithPoint(connector, random);
@@ -319,15 +319,15 @@ namespace WiringAlgo_2_0.Utility {
 
             while (visited.Count != 0) {
                 result.Append(visited);
-                List<T> tempvar = new List<T>();
+                List<T> nextFrontier = new List<T>();
                 for (int i = 0; i < visited.Count; i++) {
-                    tempvar.Append(connector[visited[i]]);
+                    nextFrontier.Append(connector[visited[i]]);
                 }
 
                 for (int i = 0; i < result.Count; i++) {
-                    tempvar.Remove(result[i]);
+                    nextFrontier.Remove(result[i]);
                 }//不增跑
-                visited = tempvar;
+                visited = nextFrontier;
             }
             return result;
         }
@@ -370,20 +370,20 @@ namespace WiringAlgo_2_0.Utility {
         private static Dictionary<Vector3, int> GetPointCount(List<Edge> segments) {
             List<Vector3> pointsInSys = GetAllPointsInSystem(segments);
 
-            Dictionary<Vector3, int> _PointCount = new Dictionary<Vector3, int>();
+            Dictionary<Vector3, int> pointCount = new Dictionary<Vector3, int>();
 
             for (int i = 0; i < pointsInSys.Count; i++) {
-                if (_PointCount.ContainsKey(pointsInSys[i])) {
-                    int curVal = _PointCount[pointsInSys[i]] + 1;
-                    _PointCount.Remove(pointsInSys[i]);
-                    _PointCount.Add(pointsInSys[i], curVal);
+                if (pointCount.ContainsKey(pointsInSys[i])) {
+                    int curVal = pointCount[pointsInSys[i]] + 1;
+                    pointCount.Remove(pointsInSys[i]);
+                    pointCount.Add(pointsInSys[i], curVal);
                 }
                 else {
-                    _PointCount.Add(pointsInSys[i], 1);
+                    pointCount.Add(pointsInSys[i], 1);
                 }
             }
 
-            return _PointCount;
+            return pointCount;
         }
         #endregion
 

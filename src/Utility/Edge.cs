@@ -45,7 +45,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="p">给定点</param>
         /// <returns>垂足点</returns>
         public Vector3 GetHoverPoint(Vector3 p) {
-            return UnityGeometryHelper.Geometric.GetHoverPoint(StartPoint, EndPoint, p, 9999f);
+            return Geometric.GetHoverPoint(StartPoint, EndPoint, p, 9999f);
         }
         /// <summary>
         /// 计算p到本线段中的距离
@@ -62,7 +62,7 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="offset">误差允许范围，使得本方法支持近似</param>
         /// <returns></returns>
         public bool IsOnEdge(Vector3 p, float offset = 0.02f) {
-            return UnityGeometryHelper.Geometric.IsPointAlmostOnSegment(StartPoint, EndPoint, offset, p);
+            return Geometric.IsPointAlmostOnSegment(StartPoint, EndPoint, offset, p);
         }
         /// <summary>
         /// 将一个边段拆分成两个，使得给定点为这两个边段的连接点
@@ -74,7 +74,7 @@ namespace WiringAlgo_2_0.Utility {
                 return null;
             }
             else {
-                return new List<Edge>(new List<Edge> { new Edge(StartPoint, p), new Edge(p, EndPoint) });
+                return new List<Edge> { new Edge(StartPoint, p), new Edge(p, EndPoint) };
             }
         }
         /// <summary>

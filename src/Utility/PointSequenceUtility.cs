@@ -31,8 +31,6 @@ namespace WiringAlgo_2_0.Utility {
         /// <param name="count"></param>
         /// <returns></returns>
         public static List<Vector3> GeneratePointsWithCenter(Vector3 center, Vector3 towardDir, float step, int count) {
-            Vector3 e1 = towardDir.normalized;
-
             return GetConnectionPointOf(center, count, towardDir, step);
         }
         /// <summary>

@@ -204,26 +204,26 @@ namespace WiringAlgo_2_0.Utility
         {
             List<IUndirectedGraphNode> copyNodes = new List<IUndirectedGraphNode>(Nodes.ToArray());
             Dictionary<IUndirectedGraphNode, int> conncetCountMap = GetTrueConnectMap(copyNodes);
-            IUndirectedGraphNode stayAlongNode = null;
+            IUndirectedGraphNode stayAloneNode;
             do
             {
-                stayAlongNode = null;
+                stayAloneNode = null;
                 foreach (var item in conncetCountMap)
                 {
                     if (item.Value <= 1)
                     {
-                        stayAlongNode = item.Key;
+                        stayAloneNode = item.Key;
                         break;
                     }
                 }
-                if (stayAlongNode == null)
+                if (stayAloneNode == null)
                 {
                     break;
                 }
-                copyNodes.Remove(stayAlongNode);
+                copyNodes.Remove(stayAloneNode);
                 conncetCountMap = GetTrueConnectMap(copyNodes);
             }
-            while (stayAlongNode != null);
+            while (stayAloneNode != null);
             // More than two survivors is reported as a loop, so a bare two-node remainder does not
             // count.
             return copyNodes.Count > 2;
@@ -284,11 +284,6 @@ namespace WiringAlgo_2_0.Utility
         /// </summary>
         public static int GetTrueConnectCountMap(List<IUndirectedGraphNode> nodes, IUndirectedGraphNode node)
         {
-            List<IUndirectedGraphEdge> allConnedtedEdge = new List<IUndirectedGraphEdge>();
-            for (int i = 0; i < nodes.Count; i++)
-            {
-                allConnedtedEdge.AppendNoDup(nodes[i].ConnectedEdge);
-            }
             List<IUndirectedGraphNode> conncted = new List<IUndirectedGraphNode>();
             for (int i = 0; i < node.ConnectedEdge.Count; i++)
             {

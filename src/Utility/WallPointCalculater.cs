@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.Utility.Extension;
 using UnityGeometryHelper;
@@ -39,8 +40,7 @@ namespace WiringAlgo_2_0.Utility
         public static  Dictionary<Vector3, List<Vector3>> GetPointAroundMap(Dictionary<Vector3, List<WallSegment>> pWallMap,float offset) {
             Dictionary<Vector3, List<Vector3>> pPointMap = new Dictionary<Vector3, List<Vector3>>();
             foreach (var item in pWallMap) {
-                List<Vector3> curP = CalculatePointsAround(item.Key, item.Value, offset);
-                pPointMap.Add(item.Key, curP);
+                pPointMap.Add(item.Key, CalculatePointsAround(item.Key, item.Value, offset));
             }
             return pPointMap;
         }
@@ -159,18 +159,18 @@ namespace WiringAlgo_2_0.Utility
 
             // Corner where the two widened wall sides cross; near-parallel walls, within 1 degree
             // of 0 or 180, use a side offset of half the thinner width instead.
-            Vector3 outPiP = new Vector3();
+            Vector3 outPiP;
             if (angle < 1 || angle > 179)
             {
-                Vector3 temVecor = QuaternionUtility.Euler(0, -90, 0) * (pa);
+                Vector3 temVecor = GeometricConstant.TurnLeft * (pa);
                 Vector3 vacDirection = temVecor.normalized;
                 outPiP = p + vacDirection * (Mathf.Min(aThick, bThick) / 2);
 
             }
             else
             {
-                Vector3 pdirectionOutra = (QuaternionUtility.Euler(0, -90, 0) * (a - p)).normalized;//P 指向A外各自所需要的收集。
-                Vector3 pdirectionOutrb = (QuaternionUtility.Euler(0, 90, 0) * (b - p)).normalized;//p 指向B外部方向；
+                Vector3 pdirectionOutra = (GeometricConstant.TurnLeft * (a - p)).normalized;//P 指向A外各自所需要的收集。
+                Vector3 pdirectionOutrb = (GeometricConstant.TurnRight * (b - p)).normalized;//p 指向B外部方向；
                 Vector3 pOutra = p + pdirectionOutra * aThick / 2;//从P开始拓展向外线的起点
                 Vector3 pOutrb = p + pdirectionOutrb * bThick / 2;//从P开始拓展向外线的起点
                 Vector3 apOutra = a + pdirectionOutra * aThick / 2;//从A点开始拓展向外线的起点
@@ -183,7 +183,7 @@ namespace WiringAlgo_2_0.Utility
             // offset; a real corner at the origin is also replaced.
             if (outPiP.Equals(new Vector3()))
             {
-                Vector3 temVecor = QuaternionUtility.Euler(0, -90, 0) * (pa);
+                Vector3 temVecor = GeometricConstant.TurnLeft * (pa);
                 Vector3 vacDirection = temVecor.normalized;
                 outPiP = p + vacDirection * (Mathf.Min(aThick, bThick) / 2);
             }
@@ -264,14 +264,14 @@ namespace WiringAlgo_2_0.Utility
             }
             while (!ori[0].Equals(start))
             {
-                T temp2 = ori[0];
+                T first = ori[0];
                 //前移。
                 for (int i = 0; i < ori.Count - 1; i++)
                 {
                     ori[i] = ori[(i + 1) % ori.Count];
                 }
-                //最后一个值为temp2;
-                ori[ori.Count - 1] = temp2;
+                //最后一个值为first;
+                ori[ori.Count - 1] = first;
             }
             return ori;
         }

@@ -12,17 +12,17 @@ namespace QuickConvert.Json {
         }
 
         public static string ConvertTo(SingleItemConvertStructure structure, string toConvert) {
-            Assembly convertFunc = Assembly.Load(structure.AssemblyName);
+            Assembly convertAssembly = Assembly.Load(structure.AssemblyName);
             Type convFuncType = Assembly.Load(structure.AssemblyName).GetType(structure.ConvertFuncType);
 
             object[] convInput = new object[] { toConvert };
-            string result = string.Empty;
+            string result;
 
             if (structure.IsStaticClass) {
                 throw new Exception("Static class is not allowed!");
             }
             else {
-                object ins = convertFunc.CreateInstance(structure.ConvertFuncType, true, BindingFlags.Default, null, null, null, null);
+                object ins = convertAssembly.CreateInstance(structure.ConvertFuncType, true, BindingFlags.Default, null, null, null, null);
 
                 result = (string)convFuncType.InvokeMember(structure.ConvertFuncName, BindingFlags.InvokeMethod, null, ins, convInput);
             }

@@ -67,9 +67,9 @@ namespace WiringAlgo_2_0.Utility.Extension
                 foreach (var e in outEdges.FindBy(o => o.Contains(thisP)))
                 {
                     var farest = e.FindFarestPoint(thisP, (a, b) => a.XZDistance(b));
-                    if (UnityGeometryHelper.Geometric.IsDirParallel(e[0] - e[1], GeometricConstant.PositiveZDir, 3f))
+                    if (Geometric.IsDirParallel(e[0] - e[1], GeometricConstant.PositiveZDir, 3f))
                     {
-                        if (UnityGeometryHelper.Geometric.IsDirSame(farest - thisP, GeometricConstant.PositiveZDir, 3f))
+                        if (Geometric.IsDirSame(farest - thisP, GeometricConstant.PositiveZDir, 3f))
                         {
                             thisIsInZBetter = true;
                             thisIsInXBetter = false;
@@ -82,7 +82,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                     }
                     else
                     {
-                        if (UnityGeometryHelper.Geometric.IsDirSame(farest - thisP, GeometricConstant.PositiveXDir, 3f))
+                        if (Geometric.IsDirSame(farest - thisP, GeometricConstant.PositiveXDir, 3f))
                         {
                             thisIsInXparallel = false;
                             thisIsInZparallel = true;
@@ -211,7 +211,7 @@ namespace WiringAlgo_2_0.Utility.Extension
         {
             // cross is the foot of the perpendicular from thisP onto the chosen edge. The cut
             // segment runs from thisP to cross.
-            var cross = UnityGeometryHelper.Geometric.GetHoverPointOfLine(toBreakOutEdge[0], toBreakOutEdge[1], thisP, 999f);
+            var cross = Geometric.GetHoverPointOfLine(toBreakOutEdge[0], toBreakOutEdge[1], thisP, 999f);
 
             // The chosen edge is swapped for its two halves at cross. Only the first match is
             // split, because of the break.
@@ -238,20 +238,20 @@ namespace WiringAlgo_2_0.Utility.Extension
             List<List<Vector3>> cutList = new List<List<Vector3>>();
             foreach (var pair in pointConnectMap)
             {
-                foreach (var j in pair.Value)
+                foreach (var neighbour in pair.Value)
                 {
-                    var corssPoint = UnityGeometryHelper.Geometric.GetCorssPointOfSegment(j, pair.Key, thisP, cross);
-                    List<Vector3> needCutSegment = new List<Vector3>() { j, pair.Key };
-                    if (UnityGeometryHelper.Geometric.Meet(j, pair.Key, thisP, cross))
+                    var corssPoint = Geometric.GetCorssPointOfSegment(neighbour, pair.Key, thisP, cross);
+                    List<Vector3> needCutSegment = new List<Vector3>() { neighbour, pair.Key };
+                    if (Geometric.Meet(neighbour, pair.Key, thisP, cross))
                     {
                         cutList.Add(needCutSegment);
                         needCut.Add(needCutSegment, corssPoint);
                     }
                 }
             }
-            foreach (var i in cutList)
+            foreach (var segment in cutList)
             {
-                pointConnectMap.InsertBetween(i, needCut[i]);
+                pointConnectMap.InsertBetween(segment, needCut[segment]);
             }
 
             var cutPairList = needCut.ToList();
@@ -442,10 +442,10 @@ namespace WiringAlgo_2_0.Utility.Extension
             }
 
             //检查这个垂直线是否会和这条边重合,如果和一条点重合，那么就要断开成两个边
-            Vector3 hover = UnityGeometryHelper.Geometric.GetHoverPoint(a, b, checkP, 999f);
+            Vector3 hover = Geometric.GetHoverPoint(a, b, checkP, 999f);
 
             //假如求不出来垂直线，那么说明不是一个好的边 (a foot at the origin is a real foot)
-            if (hover.Equals(default(Vector3)) && !UnityGeometryHelper.Geometric.IsHover(a, b, checkP))
+            if (hover.Equals(default(Vector3)) && !Geometric.IsHover(a, b, checkP))
             {
                 return false;
             }
@@ -471,7 +471,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                 // The nudge of (0.01, 0, 0.01) tests the diagonal just beside the vertex. A vertex
                 // counts as cuttable when that spot is still inside the polygon made by the other
                 // points.
-                if (UnityGeometryHelper.Geometric.IsPointInArea(otherPoints.ToArray(), thisP + new Vector3(0.01f, 0f, 0.01f)))
+                if (Geometric.IsPointInArea(otherPoints.ToArray(), thisP + new Vector3(0.01f, 0f, 0.01f)))
                 {
                     canCutPoints.Add(thisP);
                 }
@@ -500,10 +500,9 @@ namespace WiringAlgo_2_0.Utility.Extension
                 }
             }
 
-            AreaRect thisRect = null;
             for (int i = 0; i < allRects.Count; i++)
             {
-                thisRect = allRects[i];
+                AreaRect thisRect = allRects[i];
                 if (thisRect.Edges.IsEmptyOrNull())
                 {
                     // Edges are set up only when empty, so shared edges found earlier are kept

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using WiringAlgo_2_0.Constant;
 using WiringAlgo_2_0.Entity;
 using WiringAlgo_2_0.Exceptions;
 
@@ -622,16 +623,16 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// </summary>
         public static List<T> ToObjectList<T>(this JsonData data, Delegates.ToObject<T> toObj)
         {
-            List<T> toChange = new List<T>();
+            List<T> objects = new List<T>();
             if (data.ToString().IsEmptyOrNull())
             {
-                return toChange;
+                return objects;
             }
             foreach (JsonData one in data)
             {
-                toChange.Add(toObj(one));
+                objects.Add(toObj(one));
             }
-            return toChange;
+            return objects;
         }
         #endregion
 
@@ -756,17 +757,17 @@ namespace WiringAlgo_2_0.Utility.Extension
                 return new List<List<T>>() { new List<T>(), toBreak };
             }
             int breakIndex = toBreak.IndexOf(breakP);
-            List<T> list1 = new List<T>();
+            List<T> fromBreak = new List<T>();
             for (int i = breakIndex; i < toBreak.Count; i++)
             {
-                list1.Add(toBreak[i]);
+                fromBreak.Add(toBreak[i]);
             }
-            List<T> list2 = new List<T>();
+            List<T> upToBreak = new List<T>();
             for (int i = 0; i < breakIndex + 1; i++)
             {
-                list2.Add(toBreak[i]);
+                upToBreak.Add(toBreak[i]);
             }
-            return new List<List<T>>() { list2, list1 };
+            return new List<List<T>>() { upToBreak, fromBreak };
         }
 
         /// <summary>
@@ -830,20 +831,20 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// </summary>
         public static T GetMax<T>(this List<T> toFind, Delegates.GetValue<T> getter)
         {
-            T min = default;
-            float minV = float.MinValue;
+            T max = default;
+            float maxV = float.MinValue;
             float v;
             for (int i = 0; i < toFind.Count; i++)
             {
                 v = getter(toFind[i]);
-                if (v > minV)
+                if (v > maxV)
                 {
-                    minV = v;
-                    min = toFind[i];
+                    maxV = v;
+                    max = toFind[i];
                 }
             }
 
-            return min;
+            return max;
         }
         public static T LastOne<T>(this List<T> list)
         {
@@ -922,14 +923,14 @@ namespace WiringAlgo_2_0.Utility.Extension
                 {
                     if (one.Value.IsListIntersectionExist(groups[i]))
                     {
-                        var compare = groups[i];
+                        var group = groups[i];
                         for (int j = 0; j < one.Value.Count; j++)
                         {
-                            if (one.Value[j].IsClose(compare, offset))
+                            if (one.Value[j].IsClose(group, offset))
                             {
                                 // Snaps the neighbour onto the representative. RemoveAllDup below
                                 // then collapses the copies this creates.
-                                one.Value[j] = compare[0]; 
+                                one.Value[j] = group[0]; 
                             }
                         }
                         one.Value.RemoveAllDup();
@@ -1004,7 +1005,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                     return i;
                 }
             }
-            return -1;
+            return FixedConstant.Illegal;
         }
         /// <summary>
         /// Starts with one group per key plus its neighbours, then repeatedly merges overlapping
@@ -1233,8 +1234,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                 result.Add(group, values);
             }
             // Result keys are list instances, so lookups compare by reference and not by contents.
-            result = result.MergeInsValeGroup();
-            return result;
+            return result.MergeInsValeGroup();
         }
         public static Dictionary<List<TKey>, List<TValue>> MergeCloseKey<TKey, TValue>(this Dictionary<TKey, TValue> toMerge, Delegates.Compare<TKey> isCloseKey, bool allowValueDup = false)
         {
@@ -1253,8 +1253,7 @@ namespace WiringAlgo_2_0.Utility.Extension
                 }
                 result.Add(group, values);
             }
-            result = result.MergeInsValeGroup();
-            return result;
+            return result.MergeInsValeGroup();
         }
         /// <summary>
         /// Repeats until no two key lists overlap. Each round replaces the overlapping groups with
@@ -1284,7 +1283,7 @@ namespace WiringAlgo_2_0.Utility.Extension
         /// </summary>
         private static List<List<TKey>> __NeedMerge<TKey,TValue>(Dictionary<List<TKey>,List<TValue>> toCheck)
         {
-            List<List<TKey>> mutu = new List<List<TKey>>();
+            List<List<TKey>> overlapping = new List<List<TKey>>();
             List<List<TKey>> keys = toCheck.Keys.ToList();
             for (int i = 0; i < keys.Count; i++)
             {
@@ -1292,11 +1291,11 @@ namespace WiringAlgo_2_0.Utility.Extension
                 {
                     if (keys[i].IsListIntersectionExist(keys[j]))
                     {
-                        mutu.Add(keys[i]); mutu.Add(keys[j]);
+                        overlapping.Add(keys[i]); overlapping.Add(keys[j]);
                     }
                 }
             }
-            return mutu;
+            return overlapping;
         }
         #endregion
     }

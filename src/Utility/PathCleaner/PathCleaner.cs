@@ -101,29 +101,29 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
             float minDistance = Mathf.Min(distanceAofC, distanceAofD, distanceBofC, distanceBofD);
             if (path is ElePath && toCheck is ElePath)
             {
-                ElePath A1 = path as ElePath;
-                ElePath B1 = toCheck as ElePath;
+                ElePath pathEle = path as ElePath;
+                ElePath toCheckEle = toCheck as ElePath;
                 if (minDistance >= offset)
                 {
                     return false;
                 }
-                else if (B1.InLoopId == A1.InLoopId && B1.InLoopId.IsLightId())
+                else if (toCheckEle.InLoopId == pathEle.InLoopId && toCheckEle.InLoopId.IsLightId())
                 {
                     //淋浴和热水，切记热水和淋浴所有线都是由简单两点线，还没有诸如暖气的复杂管线
                     //新建环路就连接出问题。因为新建环路的线不止一条
-                    if (minDistance.Equals(distanceAofC) && (B1.Points[0] - B1.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir) && (A1.Points[0] - A1.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir))
+                    if (minDistance.Equals(distanceAofC) && (toCheckEle.Points[0] - toCheckEle.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir) && (pathEle.Points[0] - pathEle.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir))
                     {
                         return false;//热水到热水
                     }
-                    else if (minDistance.Equals(distanceAofD) && (B1.Points[0] - B1.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir) && (A1.Points.LastOne() - A1.Points[A1.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir))
+                    else if (minDistance.Equals(distanceAofD) && (toCheckEle.Points[0] - toCheckEle.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir) && (pathEle.Points.LastOne() - pathEle.Points[pathEle.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir))
                     {
                         return false;//热水到淋浴
                     }
-                    else if (minDistance.Equals(distanceBofC) && (B1.Points.LastOne() - B1.Points[B1.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir) && (A1.Points[0] - A1.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir))
+                    else if (minDistance.Equals(distanceBofC) && (toCheckEle.Points.LastOne() - toCheckEle.Points[toCheckEle.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir) && (pathEle.Points[0] - pathEle.Points[1]).IsDirParallel(GeometricConstant.NegativeYDir))
                     {
                         return false;//淋浴到热水
                     }
-                    else if (minDistance.Equals(distanceBofD) && (B1.Points.LastOne() - B1.Points[B1.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir) && (A1.Points.LastOne() - A1.Points[A1.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir))
+                    else if (minDistance.Equals(distanceBofD) && (toCheckEle.Points.LastOne() - toCheckEle.Points[toCheckEle.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir) && (pathEle.Points.LastOne() - pathEle.Points[pathEle.Points.Count - 2]).IsDirParallel(GeometricConstant.NegativeYDir))
                     {
                         return false;//淋浴到淋浴
                     }
@@ -131,9 +131,9 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
                
                     // Electric paths also need equal loop ids, or either id being zero, so an
                     // unassigned path can join any loop.
-                    return minDistance < offset && ((path as ElePath).InLoopId == (toCheck as ElePath).InLoopId ||
-                                                                           ((path as ElePath).InLoopId == 0 ||
-                                                                            (toCheck as ElePath).InLoopId == 0));//易导致水管跨回路生成
+                    return minDistance < offset && (pathEle.InLoopId == toCheckEle.InLoopId ||
+                                                                           (pathEle.InLoopId == 0 ||
+                                                                            toCheckEle.InLoopId == 0));//易导致水管跨回路生成
 
                 
             }
@@ -279,9 +279,7 @@ namespace WiringAlgo_2_0.Utility.PathCleaner
             path2Res.RemoveStrightPoints();
             // Each merged water path is split into minimal segments so no single path end joins
             // three points.
-            path2Res = path2Res.BreakToMinSegs();
-            
-            return path2Res;
+            return path2Res.BreakToMinSegs();
         }
 
         /// <summary>

@@ -118,8 +118,7 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
             ret.AddNoDup(toNode);
             // Merging the paths leaves the nodes out of order, so the list is put back in sequence
             // starting from fromNode.
-            ret = UVPHGraphNodeListSorter.UpdateSequenceOfNodes(ret, fromNode);
-            return ret;
+            return UVPHGraphNodeListSorter.UpdateSequenceOfNodes(ret, fromNode);
         }
 
         /// <summary>
@@ -518,7 +517,7 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
             // counts as a loop.
             List<IUndirectedVHPGraphNode> copy = new List<IUndirectedVHPGraphNode>(Nodes.ToArray());
             Dictionary<IUndirectedVHPGraphNode, int> ConnectNumber = GetTrueConnectMap(copy);
-            IUndirectedVHPGraphNode needRemove = null;
+            IUndirectedVHPGraphNode needRemove;
             do
             {
                 needRemove = null;
@@ -576,7 +575,7 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
             ret.Add(new List<IUndirectedVHPGraphNode>{Nodes[0]});
             for (int i = 1; i < Nodes.Count; i++)
             {
-                bool Add = false;
+                bool added = false;
                 //in all component
                 for (int j = 0; j < ret.Count; j++)
                 {
@@ -586,18 +585,18 @@ namespace WiringAlgo_2_0.Utility.UndirectedVHPGraph
                         if (thisComponent[k].GetConnectedNodes(Nodes).Contains(Nodes[i]))
                         {
                             thisComponent.Add(Nodes[i]);
-                            Add = true;
+                            added = true;
                             break;
                         }
                     }
 
-                    if (Add)
+                    if (added)
                     {
                         break;
                     }
                 }
 
-                if (!Add)
+                if (!added)
                 {
                     ret.Add(new List<IUndirectedVHPGraphNode>{Nodes[i]});
                 }
