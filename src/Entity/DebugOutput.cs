@@ -58,23 +58,8 @@ namespace WiringAlgo_2_0.Entity
 
         public static void ShowLineUp(string name, Color color, float upOffset, params Vector3[] points)
         {
-            if (_instance == null)
-            {
-                _instance = new DebugOutput(points.Select(p => p + Vector3.up * upOffset).ToList(), color, name, DebugType.Line, true);
-                return;
-            }
-
-            _instance.Point = points.ToList();
-            // The offset is added to the copied list, so the caller's array keeps its original
-            // values.
-            for (int i = 0; i < _instance.Point.Count; i++)
-            {
-                _instance.Point[i] += Vector3.up * upOffset;
-            }
-            _instance.TheColor = color;
-            _instance.Name = name;
-            _instance.Type = DebugType.Line;
-            _instance.Show();
+            // The offset goes into a copy, so the caller's array keeps its original values.
+            ShowLine(name, color, points.Select(p => p + Vector3.up * upOffset).ToArray());
         }
 
         public static void ShowPoints(string name, Color color, params Vector3[] points)
@@ -94,21 +79,7 @@ namespace WiringAlgo_2_0.Entity
 
         public static void ShowPointsUp(string name, Color color, float upOffset, params Vector3[] points)
         {
-            if (_instance == null)
-            {
-                _instance = new DebugOutput(points.Select(p => p + Vector3.up * upOffset).ToList(), color, name, DebugType.Point, true);
-                return;
-            }
-
-            _instance.Point = points.ToList();
-            for (int i = 0; i < _instance.Point.Count; i++)
-            {
-                _instance.Point[i] += Vector3.up * upOffset;
-            }
-            _instance.TheColor = color;
-            _instance.Name = name;
-            _instance.Type = DebugType.Point;
-            _instance.Show();
+            ShowPoints(name, color, points.Select(p => p + Vector3.up * upOffset).ToArray());
         }
 
         public DebugOutput()
